@@ -233,9 +233,9 @@ public class TextManager : MonoBehaviour
 
         rew_HeaderText.text = GetText(LString.DAILYBONUS);
 
-        avatarSel_selectAvatarText.text = GetText(LString.ENTERNAME);
+        avatarSel_selectAvatarText.text = GetText(LString.SELECTAVATAR);
 
-        avatarSel_enterNameText.text = GetText(LString.SELECTAVATAR);
+        avatarSel_enterNameText.text = GetText(LString.ENTERNAME);
 
         ////gameproperties
         for(int j=0;j<GameProperties.ringNames.Length;j++)
