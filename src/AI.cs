@@ -1435,10 +1435,7 @@ public class AI : MonoBehaviour
                 offsetAngle *= -1;
             }
 
-            // The pivot is the cue ball's world position, but dir is a relative vector. So the
-            // rotation also shifts dir by the pivot offset, and the final aim angle depends on
-            // where the cue ball stands as well as on offsetAngle.
-            dir = RotatePointAroundPivot(dir, cueBall.transform.position, new Vector3(0, 0, offsetAngle));
+            dir = RotatePointAroundPivot(dir, Vector3.zero, new Vector3(0, 0, offsetAngle));
 
             vecToAdd = dir.normalized
              * distance

@@ -60,7 +60,7 @@ public class Ball : MonoBehaviour
     /// Only the first cushion contact of this ball during a break is counted toward
     /// colliderHitsOnBreak.
     /// </summary>
-    private bool countCushionCollision = true;
+    internal bool countCushionCollision = true;
 
     void Start()
     {

@@ -148,8 +148,8 @@ public class CueItem : MonoBehaviour
         else if (GameProperties.boughtCues[cueIndex] == 0)
         {
             uiController.UpdateMoneyBarText(-GameProperties.cuePrices[cueIndex]);
-            GameProperties.BuySomething(GameProperties.cuePrices[cueIndex]);
             GameProperties.boughtCues[cueIndex] = 1;
+            GameProperties.BuySomething(GameProperties.cuePrices[cueIndex]);
 
             SetupOtherButtons();
             SetUpButton();

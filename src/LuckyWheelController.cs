@@ -246,6 +246,7 @@ public class LuckyWheelController : MonoBehaviour
                                 print(notification.Message + " " + notification.Title); 
                             }
                             GameProperties.SaveWheelNotifIDs(notificationIDs);
+                            LocalizationManager.i.init(GameProperties.languages[GameProperties.languageIdx]);
 
                             zRotationCurrentSpeed = zRotationSpeedMin;
                             // The ping-pong tween must be stopped, or it would keep overwriting

@@ -158,7 +158,7 @@ public class RuleController : MonoBehaviour
 
     /// <summary>
     /// Shows the player to move his cue: the human with his sprite and guide lines, and with ball
-    /// in hand the hand (cueInHand and its cueHand) at the cue ball; for the AI with ball in hand
+    /// in hand the hand (cueInHand) at the cue ball; for the AI with ball in hand
     /// GameController places the ball first and shows the cue itself.
     /// </summary>
     void ShowTurn(int player)
@@ -172,7 +172,6 @@ public class RuleController : MonoBehaviour
         if (isHuman && isFaul)
         {
             HandController hand = gameController.handController;
-            hand.cueHand.SetActive(true);
             hand.cueBallInHandPosition.transform.position = new Vector3(cueBall.position.x, cueBall.position.y, hand.cueBallInHandPosition.transform.position.z);
         }
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -123,7 +122,7 @@ public class TableController : MonoBehaviour
         ball.transform.localScale = scale;
         ball.transform.position = new Vector3(pos.x, pos.y, z);
         body.velocity = Vector2.zero;
-        // Ball counts only the first cushion hit of each break and never re-arms it itself.
-        typeof(Ball).GetField("countCushionCollision", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ball, true);
+        // Ball counts only the first cushion hit of each break; a new rack re-arms it.
+        ball.countCushionCollision = true;
     }
 }

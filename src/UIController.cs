@@ -401,8 +401,8 @@ public class UIController : MonoBehaviour
                 GameProperties.avatarNames[GameProperties.avatarSpriteIdx] = GameProperties.manName;
             }
             Sprite tempHolder = avatarSprites[INSTRUCTION_WINDOW];
-            avatarSprites[INSTRUCTION_WINDOW] = avatarSprites[selectedAvatarID];
-            avatarSprites[selectedAvatarID] = tempHolder;
+            avatarSprites[INSTRUCTION_WINDOW] = avatarSprites[GameProperties.avatarSpriteIdx];
+            avatarSprites[GameProperties.avatarSpriteIdx] = tempHolder;
             MainMenuFirstStart(1.5f);
         }
 
@@ -613,6 +613,7 @@ public class UIController : MonoBehaviour
         };
         print(notificationParams.Message + " " + notificationParams.Title);
         GameProperties.rewardNotificationID = NotificationManager.SendCustom(notificationParams);
+        LocalizationManager.i.init(GameProperties.languages[GameProperties.languageIdx]);
     }
 
     /// <summary>
