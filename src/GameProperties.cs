@@ -17,9 +17,9 @@ public static class GameProperties
         new float[] { 0.2f, 0.2f, 0.2f, 0f },
         new float[] { 0.35f, 0.3f, 0.3f, 0.05f },
         new float[] { 0.5f, 0.45f, 0.4f, 0.1f },
-        new float[] { 0.65f, 0.6f, 0.55f, 0.15f },
-        new float[] { 0.8f, 0.75f, 0.7f, 0.2f },
-        new float[] { 1f, 0.9f, 0.85f, 0.25f }
+        new float[] { 0.65f, 0.6f, 0.55f, 0.2f },
+        new float[] { 0.8f, 0.75f, 0.7f, 0.25f },
+        new float[] { 1f, 0.9f, 0.85f, 0.4f }
     };
     public static int[] cuePrices = { 0, 1500, 3000, 6000, 12000, 25000 };
     public static int[] rechargePrice = { 0, 150, 300, 600, 1200, 2500 };

@@ -2295,6 +2295,7 @@ public class UIController : MonoBehaviour
         {
             inGameUI_PauseFader.gameObject.SetActive(false);
             pauseWindow_Window.SetActive(false);
+            Time.timeScale = 1f;
         }).setDelay(delay);
         GameUIOut(0.3f);
         GameOut(0.6f);
@@ -2927,6 +2928,7 @@ public class UIController : MonoBehaviour
     public void RewardButtonClick()
     {
         HideRewardWindow(0f);
+        UpdateMoneyBarText(GameProperties.rewardValue);
         GameProperties.AddMoney(GameProperties.rewardValue);
     }
 

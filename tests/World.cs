@@ -15,10 +15,11 @@ public sealed class World : IDisposable
 {
     public readonly string PrefsPath = Path.Combine(Path.GetTempPath(), "pool-test-" + Guid.NewGuid() + ".txt");
 
-    /// <summary>Starts the game; with a name, the player has already picked an avatar on an earlier start.</summary>
-    public World(string savedName = "ANNA")
+    /// <summary>Starts the game; with a name, the player has already picked an avatar on an earlier start;
+    /// prefs are more saved lines (key=value, one a line) as an earlier run left them.</summary>
+    public World(string savedName = "ANNA", string prefs = "")
     {
-        if (savedName != null) File.WriteAllText(PrefsPath, "avatarName=" + savedName + "\navatarSpriteIdx=0\n");
+        File.WriteAllText(PrefsPath, (savedName != null ? "avatarName=" + savedName + "\navatarSpriteIdx=0\n" : "") + prefs);
         Restart();
     }
 
