@@ -277,7 +277,7 @@ public class JobTests
         DateTime spun = DateTime.Now;
         Do(world, "wait 7");
         LuckyWheelController wheel = Scene.UI.luckyWheelController;
-        int slot = Mathf.RoundToInt(wheel.luckyWheel.transform.eulerAngles.z / 24) % 15;
+        int slot = Mathf.RoundToInt(wheel.luckyWheel.transform.rotation.eulerAngles.z / 24) % 15;
         Assert.Equal(wheel.wheelTexts[slot].text, Utils.FormatNumber(money - 1000));
         Assert.Equal(5, NotificationManager.Pending.Count);
         Assert.Equal(new[] { 4, 8, 12, 16 }, NotificationManager.Pending.Skip(1).Select(n => (int)Math.Round((n.DueTime - spun).TotalHours)));

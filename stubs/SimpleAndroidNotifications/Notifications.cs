@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Assets.SimpleAndroidNotifications
 {
-    public enum NotificationIcon { Bell, Clock, Star }
+    public enum NotificationIcon { Bell }
 
     public class NotificationParams
     {

@@ -230,8 +230,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopAllCoroutines() { Host.coroutines.RemoveAll(c => c.owner == this); }
-
         public static void print(object message) { Debug.Log(message); }
     }
 
@@ -295,7 +293,6 @@ namespace UnityEngine
             set { localRotation = parent == null ? value : Quaternion.Inverse(parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
         static Vector3 Mul(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
@@ -329,7 +326,6 @@ namespace UnityEngine
         internal static float frameDelta;
         public static float timeScale = 1f;
         public static float time;
-        public static float unscaledTime;
         public static int frameCount;
         public static float fixedDeltaTime = 0.02f;
 
@@ -366,7 +362,7 @@ namespace UnityEngine
             destroyQueue.Clear();
             Errors.Clear();
             Time.timeScale = 1f;
-            Time.time = Time.unscaledTime = fixedTime = 0;
+            Time.time = fixedTime = 0;
             Time.frameCount = 0;
             Input.Reset();
             UnityEngine.EventSystems.EventSystem.pointerOverUI = false;
@@ -444,7 +440,6 @@ namespace UnityEngine
         {
             Time.frameDelta = FrameTime;
             Time.frameCount++;
-            Time.unscaledTime += FrameTime;
             Time.time += Time.deltaTime;
             RunStarts();
             while (fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f)

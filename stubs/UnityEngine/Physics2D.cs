@@ -29,7 +29,6 @@ namespace UnityEngine
         /// <summary>The layer's number, or -1 for a name no layer has.</summary>
         public static int NameToLayer(string layerName) => layerName == null ? -1 : Array.IndexOf(names, layerName);
 
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
 
         public static int GetMask(params string[] layerNames)
         {
@@ -147,7 +146,6 @@ namespace UnityEngine
             ignored[layer2, layer1] = ignore;
         }
 
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignored[layer1, layer2];
 
         public static void ResetWorld()
         {
