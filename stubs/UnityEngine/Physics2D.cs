@@ -29,7 +29,6 @@ namespace UnityEngine
         /// <summary>The layer's number, or -1 for a name no layer has.</summary>
         public static int NameToLayer(string layerName) => layerName == null ? -1 : Array.IndexOf(names, layerName);
 
-
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;
@@ -42,7 +41,7 @@ namespace UnityEngine
         }
     }
 
-    public enum ForceMode2D { Force, Impulse }
+    public enum ForceMode2D { Force }
 
     public class Collider2D : Behaviour
     {
@@ -89,11 +88,10 @@ namespace UnityEngine
             set { vel = value; }
         }
 
-        /// <summary>Force mode acts over the next step (velocity += force / mass x step); Impulse at once.</summary>
+        /// <summary>The force acts over the next step: velocity += force / mass x step.</summary>
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
-            if (mode == ForceMode2D.Impulse) vel += force / mass;
-            else pendingForce += force;
+            pendingForce += force;
         }
     }
 
@@ -112,7 +110,6 @@ namespace UnityEngine
         public Vector2 point;
         public Vector2 normal;
         public float distance;
-        public float fraction;
         public Collider2D collider;
 
         public Transform transform => collider != null ? collider.transform : null;
@@ -434,7 +431,6 @@ namespace UnityEngine
                     point = point,
                     normal = normal,
                     distance = t,
-                    fraction = float.IsInfinity(distance) || distance <= 0 ? 0 : t / distance,
                     collider = c,
                 };
             }
