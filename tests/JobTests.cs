@@ -79,6 +79,7 @@ public class JobTests
         Assert.Equal(("ANNA", 1), (PlayerPrefs.GetString("avatarName"), PlayerPrefs.GetInt("avatarSpriteIdx")));
         world.Restart();
         Assert.DoesNotContain("SELECT YOUR AVATAR", Shows(Do(world, "show", "show ingGameUI_playerAvatar"), Menu, "sprite avatarSprites1,"));
+        Assert.Equal("avatarSprites1", Scene.UI.avatarSprites[10].name);
     }
 
     [Fact]
@@ -359,12 +360,15 @@ public class JobTests
     public void MoneyCuesChargesTournamentStatsLanguageMusicAndSoundSurviveRestart()
     {
         using var world = new World(prefs: "money=2500\nstatistics=1,2,1,200,3\n");
-        Do(world, "UI OnCueButtonClik", "wait 1", "click cueItem1_button", "click cueItem1_button", "UI CloseCueWindow", "wait 1",
+        Do(world, "UI OnCueButtonClik", "wait 1", "click cueItem1_button");
+        Assert.Equal("1,1,0,0,0,0", PlayerPrefs.GetString("boughtCues"));
+        Do(world, "click cueItem1_button", "UI CloseCueWindow", "wait 1",
             "UI TournamentButtonClick", "wait 1", "UI MarkerClick 0", "wait 1", "UI TournamentEnterButtonClick");
         HumanBreaks();
         Do(world, "wait 4", Shot("-1.85"), "wait 6", "key Escape", "wait 1", "UI ShowQuitWindow 0", "UI QuitGame", "wait 2", "UI ShowSettingsWindow 0", "wait 1",
             "UI ScrollLanguageRight", "UI MusicButtonPressed", "UI SoundButtonPressed", "UI HideSettingsWindow 0", "wait 1");
         string saved = Shows(Progress(), "500 1,1,0,0,0,0 1 -1,19,25,", " 1,0,0,0,0 ", " 1 False False ANNA");
+        PlayerPrefs.SetString("RewardDate", "01/01/20 12:00:00");
         world.Restart();
         Assert.Equal(saved, Progress());
         Shows(Do(world, "show"), "mm_tournamentBtnText: TORNEO", "comEl_moneyBarText: 500", "music: stopped");

@@ -377,6 +377,27 @@ public class RuleTests
     }
 
     [Fact]
+    public void AIErrorTurnsItsShotByTheLevelsAimOffset()
+    {
+        using (var w = new World())
+        {
+            StartMatch(w);
+            Put(0, -5, -2.5f);
+            var ghost = new AIGhostBall { position = P(-4, -2.5f) };
+            ghost.aiAimSpotPosisiton = ghost.ballToHitPosition = ghost.position;
+            G.aiController.isNoAimedShot = true;
+            int seed = 0;
+            do UnityEngine.Random.InitState(++seed); while (UnityEngine.Random.Range(0, 100) >= GameProperties.AI_errorOccurence[G.AI_level]);
+            UnityEngine.Random.InitState(seed);
+            G.aiController.Shoot(ghost);
+            w.Run("wait 0.04");
+            float[] offset = GameProperties.AI_aimOffset[G.AI_level];
+            Assert.True(G.isAIerror);
+            Assert.InRange(Vector2.Angle(Vector2.right, Scene.Table.cueRigidbody2D.velocity), offset[0] - 0.01f, offset[1] + 0.01f);
+        }
+    }
+
+    [Fact]
     public void GuidesAfterABallShowTheGhostBallAndBothPathsOfTheCollision()
     {
         using (var w = new World())
