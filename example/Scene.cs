@@ -108,6 +108,9 @@ public static class Scene
         {
             Fill(c);
         }
+        // Captions the scene held as fixed text; TextManager never rewrites them.
+        TextManager texts = Game.textManager;
+        (texts.tw_claimRewardText.text, texts.tw_claimBtnText.text, texts.lwd_lostText.text) = ("CLAIM YOUR PRIZE", "CLAIM", "BETTER LUCK NEXT TIME");
         Host.StartScene();
         Host.Frame();
     }
