@@ -45,7 +45,6 @@ namespace UnityEngine
             return (float)Math.Acos(c) * Mathf.Rad2Deg;
         }
 
-
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
@@ -112,7 +111,6 @@ namespace UnityEngine
 
         public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal) =>
             inDirection - 2f * Dot(inNormal, inDirection) * inNormal;
-
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
@@ -297,9 +295,6 @@ namespace UnityEngine
 
         // Halves round to the even integer.
         public static int RoundToInt(float f) => (int)Math.Round(f);
-
-
-        // Wraps t into [0, length).
     }
 
     public struct Color : IEquatable<Color>

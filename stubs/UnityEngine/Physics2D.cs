@@ -143,7 +143,6 @@ namespace UnityEngine
             ignored[layer2, layer1] = ignore;
         }
 
-
         public static void ResetWorld()
         {
             Array.Clear(ignored);
