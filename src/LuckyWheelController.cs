@@ -143,7 +143,7 @@ public class LuckyWheelController : MonoBehaviour
     void OnWheelSpin()
     {
         // Saved when the spin starts, so leaving mid-spin still uses up the spin.
-        PlayerPrefs.SetString("LastDateSpin", DateTime.Now.ToString("MM/dd/yy H:mm:ss"));
+        PlayerPrefs.SetString("LastDateSpin", DateTime.Now.ToString("MM/dd/yy H:mm:ss", CultureInfo.InvariantCulture));
         alert.SetActive(false);
     }
 

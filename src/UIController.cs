@@ -456,7 +456,7 @@ public class UIController : MonoBehaviour
         {
             // The round trip through a string drops fractions of a second, so the comparison has
             // the same one-second resolution as the stored RewardDate.
-            DateTime dateNow = DateTime.ParseExact(System.DateTime.Now.ToString("MM/dd/yy HH:mm:ss"), "MM/dd/yy HH:mm:ss", CultureInfo.InvariantCulture);
+            DateTime dateNow = DateTime.ParseExact(System.DateTime.Now.ToString("MM/dd/yy HH:mm:ss", CultureInfo.InvariantCulture), "MM/dd/yy HH:mm:ss", CultureInfo.InvariantCulture);
             DateTime dateNextReward = DateTime.ParseExact(PlayerPrefs.GetString("RewardDate"), "MM/dd/yy HH:mm:ss",CultureInfo.InvariantCulture);
             if (dateNow >= dateNextReward)
             {
@@ -2940,7 +2940,7 @@ public class UIController : MonoBehaviour
     /// </summary>
     private void SetRewardNotifikation()
     {
-        DateTime DateNow = System.DateTime.ParseExact(System.DateTime.Now.ToString("MM/dd/yy HH:mm:ss"), "MM/dd/yy HH:mm:ss", CultureInfo.InvariantCulture);
+        DateTime DateNow = System.DateTime.ParseExact(System.DateTime.Now.ToString("MM/dd/yy HH:mm:ss", CultureInfo.InvariantCulture), "MM/dd/yy HH:mm:ss", CultureInfo.InvariantCulture);
         DateTime DateNext = new DateTime(DateNow.Year, DateNow.Month, DateNow.Day, 12, 0, 0);
         TimeSpan ts;
         if (DateNow <= DateNext)
@@ -2959,7 +2959,7 @@ public class UIController : MonoBehaviour
         ScheduleCustom(ts);
         GameProperties.SaveRewardNotifID();
         print(System.DateTime.Now + ts);
-        PlayerPrefs.SetString("RewardDate", DateNext.ToString("MM/dd/yy HH:mm:ss"));
+        PlayerPrefs.SetString("RewardDate", DateNext.ToString("MM/dd/yy HH:mm:ss", CultureInfo.InvariantCulture));
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -333,6 +334,27 @@ public class RuleTests
             string before = Saved();
             w.Restart();
             Assert.Equal(before, Saved());
+        }
+    }
+
+    [Fact]
+    public void DatesAreSavedAndReadBackUnderACultureWhoseDateSeparatorIsNotASlash()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            using (var w = new World())
+            {
+                Assert.Single(Assets.SimpleAndroidNotifications.NotificationManager.Pending);
+                w.Run("click UIController LuckyWheelButtonPressed", "wait 1", "click spinButton", "wait 8", "click UIController CloseLuckyWheel");
+                w.Restart();
+                Assert.Matches(@"luckyWheel_TimerText: 03:59:\d\d", w.Run("show"));
+            }
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
         }
     }
 
