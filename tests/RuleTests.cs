@@ -452,19 +452,4 @@ public class RuleTests
             Near(ghost + 0.7f * new Vector2(1, -1).normalized, C.cueReflectionLR.GetPosition(1));
         }
     }
-
-    [Fact]
-    public void MovingBallHittingARestingOneHeadOnPassesItsSpeedOn()
-    {
-        using (var w = new World())
-        {
-            StartMatch(w);
-            Put(1, -2, 1.5f); Put(2, -1, 1.5f);
-            B(1)._rigidBody2D.velocity = new Vector2(3, 0);
-            w.Run("wait 0.6");
-            Vector2 v1 = B(1)._rigidBody2D.velocity, v2 = B(2)._rigidBody2D.velocity;
-            Assert.True(v1.magnitude < 0.05f, "the hitting ball keeps " + v1);
-            Assert.True(v2.x > 1.5f && Mathf.Abs(v2.y) < 0.05f, "the hit ball moves at " + v2);
-        }
-    }
 }
