@@ -40,7 +40,11 @@ public static class Scene
         ("luckyWheel_", "main_luckyWheelHolder"), ("comEl_moneyBarText", "comEl_moneyBar"), ("shine", "main_TournamentBtnGO"),
         ("game_", "inGameUI_TopBar"), ("inGameUI_", "inGameUI_TopBar"), ("ingGameUI_", "inGameUI_TopBar"), ("left", "inGameUI_TopBarLeftSide"),
         ("right", "inGameUI_TopBarRightSide"), ("topLeft", "inGameUI_TopBarLeftSide"), ("topRight", "inGameUI_TopBarRightSide"),
-        ("map_", "map_img"), ("tourWind_", "tourWind_Window"), ("tourWin_", "tourWind_Window"), ("trophyShine", "tourWind_Window"),
+        ("map_", "map_img"), ("tw_enterBtnText", "tourWind_EnterButton"), ("tourWind_PlayButtonText", "tourWind_PlayButton"),
+        ("tw_nextRoundText", "tourWind_nextOponentHolder"), ("tourWind_nextAvatarNameText", "tourWind_nextOponentHolder"),
+        ("tourWind_winLostText", "tourWind_WLTournamentTextsHolder"), ("tourWind_rewardTextHolder", "tourWind_WLTournamentTextsHolder"),
+        ("tw_youWinText", "tourWind_rewardTextHolder"), ("tw_claim", "tourWind_rewardTextHolder"), ("tourWind_claimRewardText", "tourWind_rewardTextHolder"),
+        ("tourWind_rewardToClaimValueText", "tourWind_rewardTextHolder"), ("tourWind_", "tourWind_Window"), ("tourWin_", "tourWind_Window"), ("trophyShine", "tourWind_Window"),
         ("tw_", "tourWind_Window"), ("winWindow_", "winWindow"), ("ww_", "winWindow"), ("lwd_", "lostWindow"),
         ("infoWindow_", "infoWindow_Window"), ("pauseWindow_", "pauseWindow_Window"), ("pw_", "pauseWindow_Window"),
         ("lw_", "luckyWheel_Window"), ("sett_instructionsBtnPause", "settingsWin_HOLDER0"), ("sett_aboutBtnPause", "settingsWin_HOLDER0"),
@@ -265,6 +269,11 @@ public static class Scene
             GameObject go = UIObject(f.Name, canvas);
             go.SetActive(false);
             f.SetValue(UI, f.FieldType == typeof(GameObject) ? go : (object)go.AddComponent(f.FieldType));
+        }
+        // The tournament window's holders, before the captions that sit in them.
+        foreach (string holder in new[] { "tourWind_EnterButton", "tourWind_PlayButton", "tourWind_nextOponentHolder", "tourWind_WLTournamentTextsHolder", "tourWind_rewardTextHolder" })
+        {
+            typeof(UIController).GetField(holder).SetValue(UI, UIObject(holder, ParentFor(UI, holder)));
         }
         int cities = GameProperties.tournamentCityNames.Length, rooms = GameProperties.fee1vs1.Length, cues = GameProperties.cueNames.Length;
         Transform map = UI.map_img.transform;

@@ -110,7 +110,8 @@ public class JobTests
     {
         using var world = new World(prefs: "money=400\n");
         Assert.DoesNotContain("tourWin_CasinoNameText", Do(world, "UI TournamentButtonClick", "wait 1", "UI MarkerClick 1", "wait 1", "show"));
-        Shows(Do(world, "UI MarkerClick 0", "wait 1", "show"), "tourWin_CasinoNameText: LISBON", "tourWind_feeValueText: 500", "tourWind_prizeValueText: 2000", "name: 1. SAM", "name: 4. ANNA");
+        Assert.DoesNotMatch("YOU WIN|CLAIM|winLostText", Shows(Do(world, "UI MarkerClick 0", "wait 1", "show"), "tourWin_CasinoNameText: LISBON", "tourWind_feeValueText: 500",
+            "tourWind_prizeValueText: 2000", "tourWind_winsCountText: WINS 0/3", "tw_nextRoundText: NEXT ROUND", "name: 1. SAM", "name: 4. ANNA", "tw_enterBtnText: ENTER"));
         Do(world, "UI TournamentEnterButtonClick", "wait 4");
         Assert.Equal((400, false), (money, Game.isGameStarted));
         AddMoney(100);
