@@ -114,7 +114,7 @@ public static class Scene
         }
         // Captions the scene held as fixed text; TextManager never rewrites them.
         TextManager texts = Game.textManager;
-        (texts.tw_claimRewardText.text, texts.tw_claimBtnText.text, texts.lwd_lostText.text) = ("CLAIM YOUR PRIZE", "CLAIM", "BETTER LUCK NEXT TIME");
+        (texts.tw_claimRewardText.text, texts.lwd_lostText.text) = ("CLAIM YOUR PRIZE", "BETTER LUCK NEXT TIME");
         Host.StartScene();
         Host.Frame();
     }
@@ -315,7 +315,7 @@ public static class Scene
             item.rechargeButtonText = UIObject("cueItem" + i + "_rechargeButtonText", item.rechargeButton.transform).AddComponent<TextMeshProUGUI>();
             return item;
         }).ToArray();
-        foreach (CueItem item in UI.cueShop_CueItems) item.otherButtons = UI.cueShop_CueItems;
+        foreach (CueItem item in UI.cueShop_CueItems) item.otherButtons = UI.cueShop_CueItems.Where(other => other != item).ToArray();
         UI.avSel_inputField = UIObject("avSel_inputField", UI.avSel_window.transform).AddComponent<InputField>();
         UI.avSel_inputField.onValueChanged.AddListener(s => UI.ControlText());
         UI.rewardWind_ClaimBtn = UIObject("rewardWind_ClaimBtn", UI.rewardWindow_Window.transform).AddComponent<Button>();

@@ -131,7 +131,7 @@ public class AI : MonoBehaviour
             for (int j = 0; j < balls.Length; j++)
             {
                 // search only for AI ball type, if AI has retard balls...
-                if ((((balls[j].ballType == aiBallType) && balls[j].gameObject.activeInHierarchy) || (aiBallType == Utils.NEUTRAL && balls[j].ballType != Utils.BLACK_BALL)))
+                if ((((balls[j].ballType == aiBallType) && balls[j].gameObject.activeInHierarchy) || (aiBallType == Utils.NEUTRAL && balls[j].ballType != Utils.BLACK_BALL && balls[j].gameObject.activeInHierarchy)))
                 {
                     Vector2 ballPos = balls[j].transform.position;
                     // The ghost ball is one diameter behind the object ball on the pocket line,
@@ -277,7 +277,7 @@ public class AI : MonoBehaviour
         float cueBallRadius = cueBall.radius;
         for (int i = 0; i < balls.Length; i++)
         {
-            if (((balls[i].ballType == aiBallType) && balls[i].gameObject.activeInHierarchy) || (aiBallType == Utils.NEUTRAL && balls[i].ballType != Utils.BLACK_BALL))
+            if (((balls[i].ballType == aiBallType) && balls[i].gameObject.activeInHierarchy) || (aiBallType == Utils.NEUTRAL && balls[i].ballType != Utils.BLACK_BALL && balls[i].gameObject.activeInHierarchy))
             {
                 // Cue position is the given cue ball position
                 Vector2 cueBallPos = cuePosition;
@@ -384,6 +384,7 @@ public class AI : MonoBehaviour
         ballWithBallPot = false;
         isNoAimedShot = false;
         isClearShot = false;
+        ballFirstCushionPot = false;
         // The cushion marker positions are cached here and only read in this method. This method
         // must run before they are used.
         topCushionMarker = topCushionMarkerTransform.position;
@@ -402,7 +403,7 @@ public class AI : MonoBehaviour
             for (int j = 0; j < balls.Length; j++)
             {
                 // search only for AI ball type, if AI has retard balls...
-                if ((((balls[j].ballType == aiBallType) && balls[j].gameObject.activeInHierarchy) || (aiBallType == Utils.NEUTRAL && balls[j].ballType != Utils.BLACK_BALL)))
+                if ((((balls[j].ballType == aiBallType) && balls[j].gameObject.activeInHierarchy) || (aiBallType == Utils.NEUTRAL && balls[j].ballType != Utils.BLACK_BALL && balls[j].gameObject.activeInHierarchy)))
                 {
                     // ghostball is the cue position
                     Vector2 ballPos = balls[j].transform.position;
@@ -551,7 +552,7 @@ public class AI : MonoBehaviour
             for (int j = 0; j < balls.Length; j++)
             {
                 // search only for AI ball type, if AI has retard balls...
-                if ((((balls[j].ballType == aiBallType) && balls[j].gameObject.activeInHierarchy) || (aiBallType == Utils.NEUTRAL && balls[j].ballType != Utils.BLACK_BALL)))
+                if ((((balls[j].ballType == aiBallType) && balls[j].gameObject.activeInHierarchy) || (aiBallType == Utils.NEUTRAL && balls[j].ballType != Utils.BLACK_BALL && balls[j].gameObject.activeInHierarchy)))
                 {
                     Vector2 ballPos = balls[j].transform.position;
                     Vector2 ghostBallPosition = ballPos - (balls[j].radius * 2) * ((Vector2)pocketAimSpots[i].position - ballPos).normalized;
@@ -652,7 +653,7 @@ public class AI : MonoBehaviour
             for (int j = 0; j < balls.Length; j++)
             {
                 // search only for AI ball type, if AI has retard balls...
-                if ((((balls[j].ballType == aiBallType) && balls[j].gameObject.activeInHierarchy) || (aiBallType == Utils.NEUTRAL && balls[j].ballType != Utils.BLACK_BALL)))
+                if ((((balls[j].ballType == aiBallType) && balls[j].gameObject.activeInHierarchy) || (aiBallType == Utils.NEUTRAL && balls[j].ballType != Utils.BLACK_BALL && balls[j].gameObject.activeInHierarchy)))
                 {
                     AIGhostBall ghostBall = new AIGhostBall();
                     ghostBall.position = balls[j].transform.position;
@@ -757,7 +758,7 @@ public class AI : MonoBehaviour
             for (int j = 0; j < balls.Length; j++)
             {
                 // search only for AI ball type, if AI has retard balls...
-                if ((((balls[j].ballType == aiBallType) && balls[j].gameObject.activeInHierarchy) || (aiBallType == Utils.NEUTRAL && balls[j].ballType != Utils.BLACK_BALL)))
+                if ((((balls[j].ballType == aiBallType) && balls[j].gameObject.activeInHierarchy) || (aiBallType == Utils.NEUTRAL && balls[j].ballType != Utils.BLACK_BALL && balls[j].gameObject.activeInHierarchy)))
                 {
                     LayerMask LM = ~(1 << LayerMask.NameToLayer("BallTouch") | 1 << LayerMask.NameToLayer("ExtendedCollider"));
                     RaycastHit2D hit = Physics2D.CircleCast(balls[j].transform.position, cueBall.radius, cushionToHitOffsetVector2, 100, LM);
@@ -1026,7 +1027,7 @@ public class AI : MonoBehaviour
                     {
 
                         // search only for AI ball type, if AI has retard balls...
-                        if ((((balls[k].ballType == aiBallType) && balls[k].gameObject.activeInHierarchy) || (aiBallType == Utils.NEUTRAL && balls[k].ballType != Utils.BLACK_BALL)))
+                        if ((((balls[k].ballType == aiBallType) && balls[k].gameObject.activeInHierarchy) || (aiBallType == Utils.NEUTRAL && balls[k].ballType != Utils.BLACK_BALL && balls[k].gameObject.activeInHierarchy)))
                         {
                             Vector2 hitDir = (Vector2)cushionToHit - (Vector2)balls[k].transform.position;
                             RaycastHit2D hit = Physics2D.CircleCast(balls[k].transform.position, cueBall.radius, hitDir, 100, aiBallCushionPotIgnoredLM);
@@ -1084,7 +1085,7 @@ public class AI : MonoBehaviour
         for (int i = 0; i < balls.Length; i++)
         {
             // search only for AI ball type, if AI has retard balls...
-            if ((((balls[i].ballType == aiBallType) && balls[i].gameObject.activeInHierarchy) || (aiBallType == Utils.NEUTRAL && balls[i].ballType != Utils.BLACK_BALL)))
+            if ((((balls[i].ballType == aiBallType) && balls[i].gameObject.activeInHierarchy) || (aiBallType == Utils.NEUTRAL && balls[i].ballType != Utils.BLACK_BALL && balls[i].gameObject.activeInHierarchy)))
             {
                 AIGhostBall ghostBall = new AIGhostBall();
                 bool isClose = false;
@@ -1277,7 +1278,7 @@ public class AI : MonoBehaviour
                 List<Vector2> randPos = new List<Vector2>();
                 for (int i = 0; i < balls.Length; i++)
                 {
-                    if (((balls[i].ballType == aiBallType) && balls[i].gameObject.activeInHierarchy) || (aiBallType == Utils.NEUTRAL && balls[i].ballType != Utils.BLACK_BALL))
+                    if (((balls[i].ballType == aiBallType) && balls[i].gameObject.activeInHierarchy) || (aiBallType == Utils.NEUTRAL && balls[i].ballType != Utils.BLACK_BALL && balls[i].gameObject.activeInHierarchy))
                     {
                         randPos.Add(balls[i].transform.position);
                     }
@@ -1414,7 +1415,7 @@ public class AI : MonoBehaviour
     // Make the shot
     public void Shoot(AIGhostBall ghostBall)
     {
-        Vector2 dir = ghostBall.position - (Vector2)cueBall.transform.position;
+        Vector2 dir = (ballFirstCushionPot ? ghostBall.ballToHitPosition : ghostBall.position) - (Vector2)cueBall.transform.position;
         float distance = CalculateDistance(ghostBall);
         Vector2 vecToAdd = Vector2.zero;
 

@@ -144,6 +144,7 @@ public class CueItem : MonoBehaviour
             else
                 uiController.inGameUI_winnerPrizeValueText.text = Mathf.RoundToInt(GameProperties.tournamentPrize[gameController.casinoIdx] * (1f + GameProperties.cueProperties[cueIndex][3])).ToString();
             SetupOtherButtons();
+            SetUpButton();
         }
         else if (GameProperties.boughtCues[cueIndex] == 0)
         {

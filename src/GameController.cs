@@ -222,7 +222,7 @@ public class GameController : MonoBehaviour
                         }
 
                         
-                        Vector2 direction = ghostBall.position - (Vector2)tableController.cueBall.transform.position;
+                        Vector2 direction = (aiController.ballFirstCushionPot ? ghostBall.ballToHitPosition : ghostBall.position) - (Vector2)tableController.cueBall.transform.position;
                         Vector2 v1 = Vector2.right, v2 = direction;
                         Vector2 perpendicular = new Vector2(-v1.y, v1.x);
                         // Sign from the perpendicular of Vector2.right gives a full angle:

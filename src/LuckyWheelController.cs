@@ -121,6 +121,7 @@ public class LuckyWheelController : MonoBehaviour
             rotationStatus = ROT_ENDED;
         }
 
+        StopShineAnimation();
         StartShineAnimation();
     }
 
@@ -200,10 +201,12 @@ public class LuckyWheelController : MonoBehaviour
                 if (zRotationCurrentSpeed <= zRotationSpeedMax / 10)
                 {
                     Vector3 angVec = targetRotation.eulerAngles;
+                    if (angVec.z > 359) angVec.z -= 360;
                     for (int i = 0; i < zRotationNumberAngle.Length; i++)
                     {
 
-                        // eulerAngles.z is in 0–360, and the slots sit at 0, 24, … 336.
+                        // eulerAngles.z is in 0–360, read as -1–0 just below 360 so that slot 0
+                        // gets the same window, and the slots sit at 0, 24, … 336.
                         if ((angVec.z >= (zRotationNumberAngle[i] - 1)) && (angVec.z <= (zRotationNumberAngle[i] + 1)))
                         {
                             int bet = 0;

@@ -45,6 +45,7 @@ public class PowerBarHandler : MonoBehaviour
 
         drag = true;
         canShot = true;
+        shotCoef = 0;
 
         // Cancels any return tweens still running, so they do not overwrite the new drag.
         StopAnimations();

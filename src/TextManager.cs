@@ -159,6 +159,8 @@ public class TextManager : MonoBehaviour
 
         tw_youWinText.text = GetText(LString.YOUWIN);
 
+        tw_claimBtnText.text = GetText(LString.CLAIM);
+
         tw_feeText.text = GetText(LString.FEE);
 
         lw_headerText.text = GetText(LString.SPINANDWIN);

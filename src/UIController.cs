@@ -1457,6 +1457,7 @@ public class UIController : MonoBehaviour
         }//tournament claim money button
         else if (canClaimReward)
         {
+            canClaimReward = false;
             // UpdateMoneyBarText animates starting from GameProperties.money, so it has to run
             // before AddMoney changes that value.
             UpdateMoneyBarText( (int)playerMoney);

@@ -168,6 +168,10 @@ public class JobTests
         Assert.DoesNotContain("OUT OF TIME", Do(world, "wait 18", "show"));
         Shows(Do(world, "wait 2", "show", "table"), "infoWindow_Text: OUT OF TIME", "foul: yes");
         Assert.Equal(Utils.PLAYER_AI, Game.actualPlayer);
+        // A tap on the bar without a drag is a stroke with no power, not one with the cancelled pull's.
+        Do(world, "key Escape", "wait 0.5", "UI ShowQuitWindow 0", "UI QuitGame", "wait 2", OneOnOne());
+        HumanBreaks();
+        Shows(Do(world, "wait 4", "mouse down powerBar", "mouse up powerBar", "wait 0.5", "table"), "ball 0 cue (-2.80, 0.00) on table");
     }
 
     [Fact]

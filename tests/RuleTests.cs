@@ -399,6 +399,38 @@ public class RuleTests
     }
 
     [Fact]
+    public void AIOnTheOpenTablePotsABallStillOnTheTable()
+    {
+        using (var w = new World())
+        {
+            StartMatch(w);
+            foreach (int n in Balls(1, 7).Concat(Balls(9, 6))) Pot(n);
+            Put(15, -2, 1); Put(8, 0, -1); Put(0, 2, -1.5f);
+            for (int i = 0; i < 10; i++)
+                Assert.Equal(15, G.aiController.GetGhostBall().ballNumber);
+            Assert.True(G.aiController.isClearShot);
+        }
+    }
+
+    [Fact]
+    public void AIBallFirstCushionPotShootsAtTheContactPointNotTheCushionPoint()
+    {
+        using (var w = new World())
+        {
+            StartMatch(w);
+            Put(0, -4, -1);
+            var ghost = new AIGhostBall { ballToHitPosition = P(-2, -1), firstBallPos = P(-1.66f, -1), position = P(-0.5f, 0.5f), aiAimSpotPosisiton = P(0, 2.65f) };
+            G.aiController.ballFirstCushionPot = true;
+            int seed = 0;
+            do UnityEngine.Random.InitState(++seed); while (UnityEngine.Random.Range(0, 100) < GameProperties.AI_errorOccurence[G.AI_level]);
+            UnityEngine.Random.InitState(seed);
+            G.aiController.Shoot(ghost);
+            w.Run("wait 0.04");
+            Assert.InRange(Vector2.Angle(Vector2.right, Scene.Table.cueRigidbody2D.velocity), 0, 0.01f);
+        }
+    }
+
+    [Fact]
     public void AIErrorTurnsItsShotByTheLevelsAimOffset()
     {
         using (var w = new World())
