@@ -212,8 +212,7 @@ public class JobTests
         WaitUntil(world, () => (Vector2)Ball(0).position != placed, 1);
         Assert.InRange(Vector2.Angle((Vector2)Ball(0).position - placed, Quaternion.Euler(0, 0, Cue.cueAngle) * Vector3.right), 0, 12);
         Shows(Do(world, "wait 1", "table"), "turn: balls rolling");
-        Do(world, "wait 10");
-        Assert.NotEqual(Utils.PLAYER_NOBODY, Game.actualPlayer);
+        WaitUntil(world, () => Game.actualPlayer != Utils.PLAYER_NOBODY, 20);
         Assert.Equal(Vector2.zero, CueBody.velocity);
     }
 
