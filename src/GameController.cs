@@ -47,13 +47,14 @@ public class GameController : MonoBehaviour
     private bool waitActive;
     private bool canAIPlay;
     /// <summary>
-    /// a1/b2 and faulA1/faulB2 are the first and second stages of the AI's normal and ball-in-hand
-    /// turns; each stage runs once, then hands on to the next.
+    /// canStartAIShot/isAIShotDone and canPlaceCueBall/isCueBallPlaced are the first and second
+    /// stages of the AI's normal and ball-in-hand turns; each stage runs once, then hands on to
+    /// the next.
     /// </summary>
-    bool a1 = true;
-    bool b2;
-    bool faulA1 = true;
-    bool faulB2;
+    bool canStartAIShot = true;
+    bool isAIShotDone;
+    bool canPlaceCueBall = true;
+    bool isCueBallPlaced;
     AIGhostBall ghostBall;
     private bool shot;
 
@@ -142,7 +143,7 @@ public class GameController : MonoBehaviour
                 bool faulCaseActive = false;
                 if (isFaul)
                 {
-                    if (faulA1)
+                    if (canPlaceCueBall)
                     {
                         ghostBall = aiController.GetBallInHandGhostBall();
                         Vector3 position = ghostBall.ballInHandPosition;
@@ -153,14 +154,14 @@ public class GameController : MonoBehaviour
                         cueBallController.firstShotGhost.ballDirFirstHit = ghostBall.aiAimSpotPosisiton - ghostBall.position;
                         cueBallController.firstShotGhost.ballNumber = ghostBall.ballNumber;
 
-                        faulA1 = false;
+                        canPlaceCueBall = false;
                         StartCoroutine(WaitForCuePlacing(position));
 
 
                     }
-                    // Runs on a later tick, after WaitForCuePlacing has set faulB2 when the move
-                    // ends.
-                    if (faulB2)
+                    // Runs on a later tick, after WaitForCuePlacing has set isCueBallPlaced when the
+                    // move ends.
+                    if (isCueBallPlaced)
                     {
                         cueInHand.SetActive(false);
                         cueBallController.SetCuePosition(0);
@@ -168,13 +169,13 @@ public class GameController : MonoBehaviour
 
                         isFaul = false;
                         faulCaseActive = true;
-                        faulA1 = true;
-                        faulB2 = false;
+                        canPlaceCueBall = true;
+                        isCueBallPlaced = false;
                     }
                 }
                 else
                 {
-                    if (a1)
+                    if (canStartAIShot)
                     {
                         // faulCaseActive is always false here, as it is only set in the foul
                         // branch.
@@ -233,18 +234,18 @@ public class GameController : MonoBehaviour
                         
                         float prevAngle = cueBallController.cueAngle;
 
-                        a1 = false;
+                        canStartAIShot = false;
                         StartCoroutine(WaitForRotation(prevAngle, angle, ghostBall));
                     }
                     // Set by WaitForRotation after the shot; hands the turn to NOBODY so the
                     // ball-settle check runs.
-                    if (b2)
+                    if (isAIShotDone)
                     {
                         actualPlayer = Utils.PLAYER_NOBODY;
                         playerBeforeShot = Utils.PLAYER_AI;
                         uiController.StopRightTimer();
-                        a1 = true;
-                        b2 = false;
+                        canStartAIShot = true;
+                        isAIShotDone = false;
                     }
                 }
                 
@@ -314,7 +315,7 @@ public class GameController : MonoBehaviour
         }
         tableController.cueBall.gameObject.layer = 8;
 
-        faulB2 = true;
+        isCueBallPlaced = true;
     }
 
     IEnumerator WaitForRotation(float prevAngle, float targetAngle, AIGhostBall ghostBall)
@@ -370,7 +371,7 @@ public class GameController : MonoBehaviour
         // The shot fires only after the pull-back and return finish.
         aiController.Shoot(ghostBall);
         cue.SetActive(false);
-        b2 = true;
+        isAIShotDone = true;
     }
 
     int SectionNo(float angle)
@@ -387,7 +388,7 @@ public class GameController : MonoBehaviour
     IEnumerator WaitSeconds(float seconds)
     {
         waitActive = true;
-        yield return new WaitForSeconds(seconds); ;
+        yield return new WaitForSeconds(seconds);
         canAIPlay = true;
     }
 
