@@ -161,8 +161,8 @@ public class Ball : MonoBehaviour
     /// </summary>
     private void ResolveCollision(Ball ball, int gameObjectID)
     {
-        Vector2 pos1 = (Vector2)this.transform.position;
-        Vector2 pos2 = (Vector2)ball.transform.position;
+        Vector2 pos1 = this.transform.position;
+        Vector2 pos2 = ball.transform.position;
         Vector2 vel1 = _rigidBody2D.velocity;
         Vector2 vel2 = ball._rigidBody2D.velocity;
         float mass1 = this.mass;
@@ -186,7 +186,7 @@ public class Ball : MonoBehaviour
         Vector2 resultVel2 = vel2 + (scalarImpulse) * mass1 * normal;
 
         //sfere interezcate
-        float distance = Vector2.Distance((Vector2)this.transform.position, (Vector2)ball.transform.position);
+        float distance = Vector2.Distance(this.transform.position, ball.transform.position);
         // Computed here but not used below.
         float overlap = totalRadius - distance;
 

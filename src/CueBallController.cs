@@ -189,7 +189,7 @@ public class CueBallController : MonoBehaviour
     {
         // Uses the dir set by the latest aim call and moves the cue back by dist beyond the ball's
         // surface.
-        Vector3 cuePos = (Vector3)((Vector2)this.transform.position - dir*this.ball.radius - dir*dist);
+        Vector3 cuePos = (Vector2)this.transform.position - dir*this.ball.radius - dir*dist;
         cuePos.z = -1f;
         cue.position = cuePos;
     }
@@ -226,7 +226,7 @@ public class CueBallController : MonoBehaviour
         cue.localEulerAngles = new Vector3(0,0,cueAngle);
 
         // Setto la distanza dalla cueBall del raggio
-        Vector3 cuePos = (Vector3)((Vector2)this.transform.position - dir*this.ball.radius);
+        Vector3 cuePos = (Vector2)this.transform.position - dir*this.ball.radius;
         cuePos.z = -1f;
         cue.position = cuePos;
 
@@ -308,29 +308,24 @@ public class CueBallController : MonoBehaviour
     /// </summary>
     private void GetPathAfterBallCollision(Vector2 ballPostion, Vector2 ghostBallPosition)
     {
-        // Despite the names, these are the contact positions, used only to build the collision
-        // normal.
-        Vector2 vel1 = ghostBallPosition;
-        Vector2 vel2 = ballPostion;
-        Vector2 normal = ghostBallPosition - ((Vector2)this.transform.position);
+        Vector2 vel1 = ghostBallPosition - ((Vector2)this.transform.position);
 
-        normal = normal.normalized*0.7f;
-        Vector2 veltmp = normal;
-        Vector2 tmp = new Vector2(0, 0);
+        vel1 = vel1.normalized*0.7f;
+        Vector2 vel2 = new Vector2(0, 0);
         float m1 = 1f;
         float m2 = 1f;
         
 
-        Vector2 normal1 = vel1 - vel2;
-        normal1 = normal1.normalized;
+        Vector2 normal = ghostBallPosition - ballPostion;
+        normal = normal.normalized;
 
-        float scalarProd1 = Vector2.Dot(veltmp, normal1);
-        float scalarProd2 = Vector2.Dot(tmp, normal1);
+        float scalarProd1 = Vector2.Dot(vel1, normal);
+        float scalarProd2 = Vector2.Dot(vel2, normal);
 
         float scalarImpulse = (2.0f * (scalarProd1 - scalarProd2)) / ((m1 + m2));
 
-        Vector2 resultVel1 = veltmp - scalarImpulse * m2 * normal1;
-        Vector2 resultVel2 = tmp + scalarImpulse * m1 * normal1;
+        Vector2 resultVel1 = vel1 - scalarImpulse * m2 * normal;
+        Vector2 resultVel2 = vel2 + scalarImpulse * m1 * normal;
 
         cueBallDirectionAfterBallColl = resultVel1;
         ballDirectionAfterColl = resultVel2;
@@ -387,7 +382,7 @@ public class CueBallController : MonoBehaviour
 
         cue.localEulerAngles = new Vector3(0,0,cueAngle);
 
-        Vector3 cuePos = (Vector3)((Vector2)this.transform.position - dir*this.ball.radius);
+        Vector3 cuePos = (Vector2)this.transform.position - dir*this.ball.radius;
         cuePos.z = -1;
         cue.position = cuePos;
     }

@@ -72,7 +72,6 @@ public class CueRotationHandler : MonoBehaviour
     {
         float unsignedAngle = Vector3.Angle(from, to);
         float sign = Mathf.Sign(Vector3.Dot(normal, Vector3.Cross(from, to)));
-        float signed_angle = unsignedAngle * sign;
-        return signed_angle;
+        return unsignedAngle * sign;
     }
 }

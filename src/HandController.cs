@@ -63,13 +63,13 @@ public class HandController : MonoBehaviour
     {
         if (gameController.actualPlayer == Utils.PLAYER_HUMAN && gameController.isFaul)
         {
-            Vector3 temp = camera.ScreenToWorldPoint(Input.mousePosition);
-            temp.z = cueBallInHandPosition.transform.position.z;
+            Vector3 mouseWorldPos = camera.ScreenToWorldPoint(Input.mousePosition);
+            mouseWorldPos.z = cueBallInHandPosition.transform.position.z;
 
             // Stores the offset from the click to the hand position, so dragging keeps the ball at
             // that offset instead of snapping it under the cursor.
-            dist = Vector2.Distance(temp, cueBallInHandPosition.transform.position);
-            dir = (cueBallInHandPosition.transform.position - temp).normalized;
+            dist = Vector2.Distance(mouseWorldPos, cueBallInHandPosition.transform.position);
+            dir = (cueBallInHandPosition.transform.position - mouseWorldPos).normalized;
 
             gameController.cue.SetActive(false);
             cueHand.SetActive(true);
@@ -86,11 +86,11 @@ public class HandController : MonoBehaviour
         canPlace = true;
         if (gameController.actualPlayer == Utils.PLAYER_HUMAN && gameController.isFaul)
         {
-            Vector3 tempMouse = camera.ScreenToWorldPoint(Input.mousePosition);
-            Vector3 temp = tempMouse + (Vector3)(dist * dir);
-            temp.z = cueBall.position.z;
+            Vector3 mouseWorldPos = camera.ScreenToWorldPoint(Input.mousePosition);
+            Vector3 newPosition = mouseWorldPos + (Vector3)(dist * dir);
+            newPosition.z = cueBall.position.z;
 
-            Collider2D[] cols = Physics2D.OverlapCircleAll(temp, 0.2f);
+            Collider2D[] cols = Physics2D.OverlapCircleAll(newPosition, 0.2f);
 
             for (var i = 0; i < cols.Length; i++)
             {
@@ -103,13 +103,13 @@ public class HandController : MonoBehaviour
 
             // Only the center is tested against the strict marker bounds; on a failed test the
             // ball stays at its last valid spot.
-            if (temp.x > playSurfaceMinX && temp.x < playSurfaceMaxX && temp.y > playSurfaceMinY && temp.y < playSurfaceMaxY && canPlace == true)
+            if (newPosition.x > playSurfaceMinX && newPosition.x < playSurfaceMaxX && newPosition.y > playSurfaceMinY && newPosition.y < playSurfaceMaxY && canPlace == true)
             {
-                temp.z = cueBallInHandPosition.transform.position.z;
-                cueBallInHandPosition.transform.position = temp;
+                newPosition.z = cueBallInHandPosition.transform.position.z;
+                cueBallInHandPosition.transform.position = newPosition;
 
-                temp.z = cueBall.position.z;
-                cueBall.position = temp;
+                newPosition.z = cueBall.position.z;
+                cueBall.position = newPosition;
             }
         }
     }

@@ -42,7 +42,7 @@ public class LuckyWheelController : MonoBehaviour
     int winIndex;
 
     /// <summary>
-    /// Slot i holds prize[i]; GetPrice must list the same values in the same order, and wheelTexts
+    /// Slot i holds prize[i]; GetPrize must list the same values in the same order, and wheelTexts
     /// may not be longer than this array.
     /// </summary>
     int[] prize = new int[] { 100, 5000, 12000, 2000, 500, 10000, 4000, 9000, 200, 7000, 1000, 15000, 700, 3000, 25000 };
@@ -209,12 +209,11 @@ public class LuckyWheelController : MonoBehaviour
                         // gets the same window, and the slots sit at 0, 24, … 336.
                         if ((angVec.z >= (zRotationNumberAngle[i] - 1)) && (angVec.z <= (zRotationNumberAngle[i] + 1)))
                         {
-                            int bet = 0;
-                            bet = GetPrice(i);
-                            print("lucky wheel price: " + bet);
-                            uiController.UpdateMoneyBarText(bet);
+                            int wonPrize = GetPrize(i);
+                            print("lucky wheel price: " + wonPrize);
+                            uiController.UpdateMoneyBarText(wonPrize);
 
-                            GameProperties.AddMoney(bet);
+                            GameProperties.AddMoney(wonPrize);
                             spinButton.interactable = false;
                             zRotationCurrentSpeed = zRotationSpeedMin;
                             var notificationIDs = new int[4];
@@ -276,60 +275,60 @@ public class LuckyWheelController : MonoBehaviour
         }
     }
 
-    int GetPrice(int idx)
+    int GetPrize(int idx)
     {
-        int bet = 0;
+        int slotPrize = 0;
         switch (idx)
         {
             case 0:
-                bet = 100;
+                slotPrize = 100;
                 break;
             case 1:
-                bet = 5000;
+                slotPrize = 5000;
                 break;
             case 2:
-                bet = 12000;
+                slotPrize = 12000;
                 break;
             case 3:
-                bet = 2000;
+                slotPrize = 2000;
                 break;
             case 4:
-                bet = 500;
+                slotPrize = 500;
                 break;
             case 5:
-                bet = 10000;
+                slotPrize = 10000;
                 break;
             case 6:
-                bet = 4000;
+                slotPrize = 4000;
                 break;
             case 7:
-                bet = 9000;
+                slotPrize = 9000;
                 break;
             case 8:
-                bet = 200;
+                slotPrize = 200;
                 break;
             case 9:
-                bet = 7000;
+                slotPrize = 7000;
                 break;
             case 10:
-                bet = 1000;
+                slotPrize = 1000;
                 break;
             case 11:
-                bet = 15000;
+                slotPrize = 15000;
                 break;
             case 12:
-                bet = 700;
+                slotPrize = 700;
                 break;
             case 13:
-                bet = 3000;
+                slotPrize = 3000;
                 break;
             case 14:
-                bet = 25000;
+                slotPrize = 25000;
                 break;
             default:
                 break;
         }
-        return bet;
+        return slotPrize;
     }
 
     void RotateWheel(float step)

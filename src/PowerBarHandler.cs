@@ -135,7 +135,7 @@ public class PowerBarHandler : MonoBehaviour
 
     void SetBarToDefault()
     {
-        LeanTween.move(powerCue.GetComponent<RectTransform>(), powerCueAnchoredPos, 0.15f);
+        LeanTween.move(powerCue, powerCueAnchoredPos, 0.15f);
         LeanTween.value(powerBar.gameObject, powerBar.fillAmount, 0, 0.15f).setOnUpdate((float fill) =>
         {
             powerBar.fillAmount = fill;
@@ -144,7 +144,7 @@ public class PowerBarHandler : MonoBehaviour
 
     void StopAnimations()
     {
-        LeanTween.cancel(powerCue.GetComponent<RectTransform>());
+        LeanTween.cancel(powerCue);
         LeanTween.cancel(powerBar.gameObject);
         powerBar.fillAmount = 0;
         powerCue.anchoredPosition = powerCueAnchoredPos;
