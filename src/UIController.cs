@@ -41,6 +41,12 @@ public class UIController : MonoBehaviour
     private const int QUIT_WINDOW_INGAME = 18;
     private const int QUIT_WINDOW_PAUSE = 19;
 
+    /// <summary>
+    /// The last avatar: the selection wraps over 0 to it, and the player's chosen sprite is moved
+    /// into its slot.
+    /// </summary>
+    private const int LAST_AVATAR_IDX = 10;
+
 
     [Space(15)]
     public GameController gameController;
@@ -400,8 +406,8 @@ public class UIController : MonoBehaviour
             {
                 GameProperties.avatarNames[GameProperties.avatarSpriteIdx] = GameProperties.manName;
             }
-            Sprite tempHolder = avatarSprites[INSTRUCTION_WINDOW];
-            avatarSprites[INSTRUCTION_WINDOW] = avatarSprites[GameProperties.avatarSpriteIdx];
+            Sprite tempHolder = avatarSprites[LAST_AVATAR_IDX];
+            avatarSprites[LAST_AVATAR_IDX] = avatarSprites[GameProperties.avatarSpriteIdx];
             avatarSprites[GameProperties.avatarSpriteIdx] = tempHolder;
             MainMenuFirstStart(1.5f);
         }
@@ -627,17 +633,17 @@ public class UIController : MonoBehaviour
         int drawableHeight = 1920;
         float newBgImageXScale = (backgroundImg.transform.localScale.x * drawableWidth / drawableHeight) * Screen.width / Screen.height;
         float newBgImageYScale = (backgroundImg.transform.localScale.y * drawableWidth / drawableHeight) * Screen.width / Screen.height;
-        float check = (float)Screen.width / (float)Screen.height;
-        print(check);
+        float aspectRatio = (float)Screen.width / (float)Screen.height;
+        print(aspectRatio);
         // Both checks run, so a ratio below 1.35 also meets the second one: Y ends at 1.4 and the
         // table is shrunk twice, to 0.81 of its size. Example: 4:3 (1.33) takes both branches,
         // 1.45 takes only the second, and 16:10 (1.6) takes neither.
-        if (check < 1.35f)
+        if (aspectRatio < 1.35f)
         {
             newBgImageYScale = 1.35f;
             game.transform.localScale = new Vector3(game.transform.localScale.x * 0.9f, game.transform.localScale.y * 0.9f, 1f);
         }
-        if (check < 1.55f)
+        if (aspectRatio < 1.55f)
         {
             newBgImageYScale = 1.4f;
             game.transform.localScale = new Vector3(game.transform.localScale.x * 0.9f, game.transform.localScale.y * 0.9f, 1f);
@@ -766,8 +772,8 @@ public class UIController : MonoBehaviour
         leftTimerBar.color = new Color32(255,255,255,255);
         rightTimerBar.color = new Color32(255, 255, 255, 127);
         leftTimerBar.fillAmount = 1;
-        var timeDelay = 20f + cueBallController.bonusAimTime * cueBallController.timeBonusCoef;
-        LeanTween.value(leftTimerBar.gameObject, 1f, 0f, timeDelay).setOnUpdate((float a) => {
+        var turnDuration = 20f + cueBallController.bonusAimTime * cueBallController.timeBonusCoef;
+        LeanTween.value(leftTimerBar.gameObject, 1f, 0f, turnDuration).setOnUpdate((float a) => {
             leftTimerBar.fillAmount = a;
         }).setOnComplete(() => {
             gameController.isFaul = true;
@@ -991,15 +997,15 @@ public class UIController : MonoBehaviour
             {
                 //spawn player row
                 GameObject row = Instantiate(tourWind_tableRow, tourWind_tableParent);
-                ((TextMeshProUGUI) row.transform.GetChild(0).GetComponent<TextMeshProUGUI>()).text =
+                row.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text =
                     (currentIdx + 1) + ". " + GameProperties.avatarName;
-                ((TextMeshProUGUI) row.transform.GetChild(0).GetComponent<TextMeshProUGUI>()).color = Color.yellow;
+                row.transform.GetChild(0).GetComponent<TextMeshProUGUI>().color = Color.yellow;
                 playerIdx = currentIdx;
                 playerMoney = GameProperties.tournamentPrizesByAvatars[idx][currentIdx];
                 playerMoney += playerMoney*cueBallController.moneyBonusCoef;
                 playerMoney = Mathf.RoundToInt(playerMoney);
-                ((TextMeshProUGUI) row.transform.GetChild(1).GetComponent<TextMeshProUGUI>()).text = playerMoney.ToString();
-                ((TextMeshProUGUI) row.transform.GetChild(1).GetComponent<TextMeshProUGUI>()).color = Color.yellow;
+                row.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text = playerMoney.ToString();
+                row.transform.GetChild(1).GetComponent<TextMeshProUGUI>().color = Color.yellow;
                 insertPlayerRow = false;
                 // Inserting the player row uses up a loop step. i-- repeats the same bot index so
                 // no bot is skipped, while currentIdx still advances the rank. insertPlayerRow
@@ -1012,13 +1018,13 @@ public class UIController : MonoBehaviour
                 GameObject row = Instantiate(tourWind_tableRow, tourWind_tableParent);
                 // Bot names come from the last avatarCount slots below 10, that is indices 10 -
                 // avatarCount up to 9. Example: 4 bots read the names at 6, 7, 8 and 9.
-                string avatarName = GameProperties.avatarNames[INSTRUCTION_WINDOW - avatarCount + i];
+                string avatarName = GameProperties.avatarNames[LAST_AVATAR_IDX - avatarCount + i];
                 tournamentPrize = GameProperties.tournamentPrizesByAvatars[idx][currentIdx];
                 tournamentPrize += tournamentPrize*cueBallController.moneyBonusCoef;
                 tournamentPrize = Mathf.RoundToInt(tournamentPrize);
-                ((TextMeshProUGUI) row.transform.GetChild(0).GetComponent<TextMeshProUGUI>()).text =
+                row.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text =
                     (currentIdx + 1) + ". " + avatarName;
-                ((TextMeshProUGUI) row.transform.GetChild(1).GetComponent<TextMeshProUGUI>()).text =
+                row.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text =
                     tournamentPrize.ToString();
             }
 
@@ -1031,14 +1037,14 @@ public class UIController : MonoBehaviour
         if (wonGames == 0)
         {
             GameObject row = Instantiate(tourWind_tableRow, tourWind_tableParent);
-            ((TextMeshProUGUI) row.transform.GetChild(0).GetComponent<TextMeshProUGUI>()).text =
+            row.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text =
                 (currentIdx + 1) + ". " + GameProperties.avatarName;
-            ((TextMeshProUGUI) row.transform.GetChild(0).GetComponent<TextMeshProUGUI>()).color = Color.yellow;
+            row.transform.GetChild(0).GetComponent<TextMeshProUGUI>().color = Color.yellow;
             playerMoney = GameProperties.tournamentPrizesByAvatars[idx][currentIdx];
             playerMoney += playerMoney*cueBallController.moneyBonusCoef;
             playerMoney = Mathf.RoundToInt(playerMoney);
-            ((TextMeshProUGUI) row.transform.GetChild(1).GetComponent<TextMeshProUGUI>()).text = playerMoney.ToString();
-            ((TextMeshProUGUI) row.transform.GetChild(1).GetComponent<TextMeshProUGUI>()).color = Color.yellow;
+            row.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text = playerMoney.ToString();
+            row.transform.GetChild(1).GetComponent<TextMeshProUGUI>().color = Color.yellow;
             playerIdx = currentIdx;
         }
         // Restores the real win count, then swaps the texts of the player's row and the row above
@@ -1048,7 +1054,7 @@ public class UIController : MonoBehaviour
         {
             //set state
             wonGames++;
-            string botName = (playerIdx + 1) + ". " + GameProperties.avatarNames[INSTRUCTION_WINDOW - avatarCount + (playerIdx - 1)];
+            string botName = (playerIdx + 1) + ". " + GameProperties.avatarNames[LAST_AVATAR_IDX - avatarCount + (playerIdx - 1)];
             float oldMoney = GameProperties.tournamentPrizesByAvatars[idx][GameProperties.tournamentAvatarIdxs[idx][playerIdx - 1]];
             oldMoney += oldMoney*cueBallController.moneyBonusCoef;
             oldMoney = Mathf.RoundToInt(oldMoney);
@@ -1095,9 +1101,9 @@ public class UIController : MonoBehaviour
         if (playerIdx > 1 && gameWon)
         {
             tourWind_AIAvatarFill.fillAmount = 1f;
-            tourWind_AIAvatarFill.sprite = avatarSprites[INSTRUCTION_WINDOW - avatarCount + playerIdx];
-            tourWind_AIAvatar.sprite = avatarSprites[INSTRUCTION_WINDOW - avatarCount + (playerIdx - 1)];
-            ingGameUI_AIAvatar.sprite = avatarSprites[INSTRUCTION_WINDOW - avatarCount + (playerIdx - 1)];
+            tourWind_AIAvatarFill.sprite = avatarSprites[LAST_AVATAR_IDX - avatarCount + playerIdx];
+            tourWind_AIAvatar.sprite = avatarSprites[LAST_AVATAR_IDX - avatarCount + (playerIdx - 1)];
+            ingGameUI_AIAvatar.sprite = avatarSprites[LAST_AVATAR_IDX - avatarCount + (playerIdx - 1)];
             gameController.AI_level = GameProperties.aiDifficultyTournament[idx][GameProperties.tournamentAvatarIdxs[idx][playerIdx - 2]];
             LeanTween.value(1f, 0f, 0.6f).setOnUpdate((float fill) =>
             {
@@ -1105,7 +1111,7 @@ public class UIController : MonoBehaviour
             }).setDelay(animationDelay);
             LeanTween.scaleY(tourWind_nextAvatarNameText.gameObject, 0f, 0.6f).setDelay(animationDelay).setOnComplete(() =>
             {
-                tourWind_nextAvatarNameText.text = GameProperties.avatarNames[INSTRUCTION_WINDOW - avatarCount + (playerIdx - 1)];
+                tourWind_nextAvatarNameText.text = GameProperties.avatarNames[LAST_AVATAR_IDX - avatarCount + (playerIdx - 1)];
                 LeanTween.scaleY(tourWind_nextAvatarNameText.gameObject, 1f, 0.5f);
             });
 
@@ -1113,9 +1119,9 @@ public class UIController : MonoBehaviour
         else if (!gameWon && playerIdx != 0)
         {           
             tourWind_AIAvatarFill.fillAmount = 0f;
-            tourWind_nextAvatarNameText.text = GameProperties.avatarNames[INSTRUCTION_WINDOW - avatarCount + (playerIdx - 1)];
-            tourWind_AIAvatar.sprite = avatarSprites[INSTRUCTION_WINDOW - avatarCount + (playerIdx - 1)];
-            ingGameUI_AIAvatar.sprite = avatarSprites[INSTRUCTION_WINDOW - avatarCount + (playerIdx - 1)];
+            tourWind_nextAvatarNameText.text = GameProperties.avatarNames[LAST_AVATAR_IDX - avatarCount + (playerIdx - 1)];
+            tourWind_AIAvatar.sprite = avatarSprites[LAST_AVATAR_IDX - avatarCount + (playerIdx - 1)];
+            ingGameUI_AIAvatar.sprite = avatarSprites[LAST_AVATAR_IDX - avatarCount + (playerIdx - 1)];
             gameController.AI_level = GameProperties.aiDifficultyTournament[idx][GameProperties.tournamentAvatarIdxs[idx][playerIdx - 1]];
         }
 
@@ -1283,14 +1289,14 @@ public class UIController : MonoBehaviour
 			{
 				//spawn player row
 				GameObject row = Instantiate(tourWind_tableRow, tourWind_tableParent);
-				((TextMeshProUGUI)row.transform.GetChild(0).GetComponent<TextMeshProUGUI>()).text =
+				row.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text =
 					(currentIdx + 1) + ". " + GameProperties.avatarName;
-				((TextMeshProUGUI)row.transform.GetChild(0).GetComponent<TextMeshProUGUI>()).color = Color.yellow;
+				row.transform.GetChild(0).GetComponent<TextMeshProUGUI>().color = Color.yellow;
                 playerMoney = GameProperties.tournamentPrizesByAvatars[idx][currentIdx];
                 playerMoney += playerMoney*cueBallController.moneyBonusCoef;
                 playerMoney = Mathf.RoundToInt(playerMoney);
-                ((TextMeshProUGUI)row.transform.GetChild(1).GetComponent<TextMeshProUGUI>()).text = playerMoney.ToString();
-                ((TextMeshProUGUI)row.transform.GetChild(1).GetComponent<TextMeshProUGUI>()).color = Color.yellow;
+                row.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text = playerMoney.ToString();
+                row.transform.GetChild(1).GetComponent<TextMeshProUGUI>().color = Color.yellow;
                 // At i = 0 the player heads the table, so no opponent is set.
                 if (i != 0)
                 {
@@ -1306,13 +1312,13 @@ public class UIController : MonoBehaviour
 			{
 				//spawn row
 				GameObject row = Instantiate(tourWind_tableRow, tourWind_tableParent);
-				string avatarName = GameProperties.avatarNames[INSTRUCTION_WINDOW - avatarCount + i];
+				string avatarName = GameProperties.avatarNames[LAST_AVATAR_IDX - avatarCount + i];
 				tournamentPrize = GameProperties.tournamentPrizesByAvatars[idx][currentIdx];
 				tournamentPrize += tournamentPrize * cueBallController.moneyBonusCoef;
 				tournamentPrize = Mathf.RoundToInt(tournamentPrize);
-				((TextMeshProUGUI)row.transform.GetChild(0).GetComponent<TextMeshProUGUI>()).text =
+				row.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text =
 					(currentIdx + 1) + ". " + avatarName;
-				((TextMeshProUGUI)row.transform.GetChild(1).GetComponent<TextMeshProUGUI>()).text =
+				row.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text =
 					((int)tournamentPrize).ToString();
 			}
 
@@ -1322,14 +1328,14 @@ public class UIController : MonoBehaviour
 		if (wonGames == 0)
 		{
 			GameObject row = Instantiate(tourWind_tableRow, tourWind_tableParent);
-			((TextMeshProUGUI)row.transform.GetChild(0).GetComponent<TextMeshProUGUI>()).text =
+			row.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text =
 					(currentIdx + 1) + ". " + GameProperties.avatarName;
-			((TextMeshProUGUI)row.transform.GetChild(0).GetComponent<TextMeshProUGUI>()).color = Color.yellow;
+			row.transform.GetChild(0).GetComponent<TextMeshProUGUI>().color = Color.yellow;
             playerMoney = GameProperties.tournamentPrizesByAvatars[idx][currentIdx];
             playerMoney += playerMoney*cueBallController.moneyBonusCoef;
             playerMoney = Mathf.RoundToInt(playerMoney);
-            ((TextMeshProUGUI)row.transform.GetChild(1).GetComponent<TextMeshProUGUI>()).text = playerMoney.ToString();
-            ((TextMeshProUGUI)row.transform.GetChild(1).GetComponent<TextMeshProUGUI>()).color = Color.yellow;
+            row.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text = playerMoney.ToString();
+            row.transform.GetChild(1).GetComponent<TextMeshProUGUI>().color = Color.yellow;
             tourWind_nextAvatarNameText.text = GameProperties.avatarNames[9 - avatarCount + currentIdx];
             tourWind_AIAvatar.sprite = avatarSprites[9 - avatarCount + currentIdx];
 			ingGameUI_AIAvatar.sprite = avatarSprites[GameProperties.tournamentAvatarIdxs[idx][currentIdx - 1]];
@@ -1680,8 +1686,8 @@ public class UIController : MonoBehaviour
         {
             int actualMoney = GameProperties.money;
             int moneyAfterUpdate = actualMoney + money;
-            LeanTween.value(actualMoney, moneyAfterUpdate, 1f).setOnUpdate((float inc) => {
-                comEl_moneyBarText.text = ((int)inc).ToString();
+            LeanTween.value(actualMoney, moneyAfterUpdate, 1f).setOnUpdate((float shownMoney) => {
+                comEl_moneyBarText.text = ((int)shownMoney).ToString();
             }).setOnComplete(() => {
                 comEl_moneyBarText.text = moneyAfterUpdate.ToString();
             });
@@ -1770,8 +1776,8 @@ public class UIController : MonoBehaviour
         LeanTween.scale(main_cuesBtnGO, Vector3.one, 0.4f).setDelay(0.1f + delay).setEase(LeanTweenType.easeOutBack);
         LeanTween.move(main_TrophyHolder.GetComponent<RectTransform>(), main_TrophiesIn_V3, 0.35f).setDelay(delay).setEase(LeanTweenType.easeOutQuint);
         // The lucky wheel holder mirrors the trophy holder's position on x.
-        Vector3 v3 = new Vector3(-main_TrophiesIn_V3.x, main_TrophiesIn_V3.y, main_TrophiesIn_V3.z);
-        LeanTween.move(main_luckyWheelHolder.GetComponent<RectTransform>(), v3, 0.35f).setDelay(delay).setEase(LeanTweenType.easeOutQuint);
+        Vector3 luckyWheelHolderPos = new Vector3(-main_TrophiesIn_V3.x, main_TrophiesIn_V3.y, main_TrophiesIn_V3.z);
+        LeanTween.move(main_luckyWheelHolder.GetComponent<RectTransform>(), luckyWheelHolderPos, 0.35f).setDelay(delay).setEase(LeanTweenType.easeOutQuint);
         LeanTween.move(comEl_moneyBar.GetComponent<RectTransform>(), coinBarIn_V3, 0.35f).setDelay(delay).setEase(LeanTweenType.easeOutQuint);
         LeanTween.move(comEl_settingsBtn.GetComponent<RectTransform>(), topRightElementIn_V3, 0.35f).setDelay(delay).setEase(LeanTweenType.easeOutQuint)
         .setOnStart(() =>
@@ -1816,8 +1822,8 @@ public class UIController : MonoBehaviour
         LeanTween.scale(main_1vs1BtnGO, Vector3.zero, 0.2f).setDelay(delay);
         LeanTween.scale(main_cuesBtnGO, Vector3.zero, 0.2f).setDelay(delay);
         LeanTween.move(main_TrophyHolder.GetComponent<RectTransform>(), main_TrophiesOut_V3, 0.35f).setDelay(delay).setEase(LeanTweenType.linear);
-        Vector3 v3 = new Vector3(-main_TrophiesOut_V3.x, main_TrophiesOut_V3.y, main_TrophiesOut_V3.z);
-        LeanTween.move(main_luckyWheelHolder.GetComponent<RectTransform>(), v3, 0.35f).setDelay(delay).setEase(LeanTweenType.linear);
+        Vector3 luckyWheelHolderPos = new Vector3(-main_TrophiesOut_V3.x, main_TrophiesOut_V3.y, main_TrophiesOut_V3.z);
+        LeanTween.move(main_luckyWheelHolder.GetComponent<RectTransform>(), luckyWheelHolderPos, 0.35f).setDelay(delay).setEase(LeanTweenType.linear);
         LeanTween.move(comEl_settingsBtn.GetComponent<RectTransform>(), toprRightElementOut_V3, 0.35f).setDelay(delay).setEase(LeanTweenType.linear);
         HideBackgroundSplash(delay);
     }
@@ -1828,8 +1834,8 @@ public class UIController : MonoBehaviour
         LeanTween.scale(main_1vs1BtnGO, Vector3.one, 0.4f).setDelay(0.2f + delay).setEase(LeanTweenType.easeOutBack);
         LeanTween.scale(main_cuesBtnGO, Vector3.one, 0.4f).setDelay(0.1f + delay).setEase(LeanTweenType.easeOutBack);
         LeanTween.move(main_TrophyHolder.GetComponent<RectTransform>(), main_TrophiesIn_V3, 0.35f).setDelay(delay).setEase(LeanTweenType.easeOutQuint);
-        Vector3 v3 = new Vector3(-main_TrophiesIn_V3.x, main_TrophiesIn_V3.y, main_TrophiesIn_V3.z);
-        LeanTween.move(main_luckyWheelHolder.GetComponent<RectTransform>(), v3, 0.35f).setDelay(delay).setEase(LeanTweenType.easeOutQuint);
+        Vector3 luckyWheelHolderPos = new Vector3(-main_TrophiesIn_V3.x, main_TrophiesIn_V3.y, main_TrophiesIn_V3.z);
+        LeanTween.move(main_luckyWheelHolder.GetComponent<RectTransform>(), luckyWheelHolderPos, 0.35f).setDelay(delay).setEase(LeanTweenType.easeOutQuint);
         LeanTween.move(comEl_moneyBar.GetComponent<RectTransform>(), coinBarIn_V3, 0.35f).setDelay(delay).setEase(LeanTweenType.easeOutQuint);
         LeanTween.move(comEl_settingsBtn.GetComponent<RectTransform>(), topRightElementIn_V3, 0.35f).setDelay(delay).setEase(LeanTweenType.easeOutQuint)
         .setOnStart(() =>
@@ -1874,15 +1880,15 @@ public class UIController : MonoBehaviour
 
     public void StartButtonShineAnim()
     {
-        Color temp = Color.white;
+        Color shineColor = Color.white;
         // One ping-pong tween on shine1's GameObject drives the alpha of all three shine images
         // between 1 and 0.4 every 0.25 s. StopButtonShineAnim cancels it through that object.
-        LeanTween.value(shine1.gameObject, temp.a, 0.4f, 0.25f).setRecursive(true).setLoopPingPong().setOnUpdate((float a) =>
+        LeanTween.value(shine1.gameObject, shineColor.a, 0.4f, 0.25f).setRecursive(true).setLoopPingPong().setOnUpdate((float a) =>
         {
-            temp.a = a;
-            shine1.color = temp;
-            shine2.color = temp;
-            shine3.color = temp;
+            shineColor.a = a;
+            shine1.color = shineColor;
+            shine2.color = shineColor;
+            shine3.color = shineColor;
         });
     }
 
@@ -1900,8 +1906,8 @@ public class UIController : MonoBehaviour
             comEl_backBtn.SetActive(true);
         });
         // The back button uses topRightElementIn_V3 with y mirrored.
-        Vector3 v3 = new Vector3(topRightElementIn_V3.x, -topRightElementIn_V3.y, topRightElementIn_V3.z);
-        LeanTween.move(comEl_backBtn.GetComponent<RectTransform>(), v3, 0.35f).setDelay(delay).setEase(LeanTweenType.easeOutQuint);
+        Vector3 backBtnPos = new Vector3(topRightElementIn_V3.x, -topRightElementIn_V3.y, topRightElementIn_V3.z);
+        LeanTween.move(comEl_backBtn.GetComponent<RectTransform>(), backBtnPos, 0.35f).setDelay(delay).setEase(LeanTweenType.easeOutQuint);
         currentScreen = ONE_ON_ONE_SCREEN;
     }
     public void OneOnOneScreenOut(float delay)
@@ -1911,14 +1917,14 @@ public class UIController : MonoBehaviour
             _1vs1_Screen.SetActive(false);
             comEl_backBtn.SetActive(false);
         });
-        Vector3 v3 = new Vector3(toprRightElementOut_V3.x, -toprRightElementOut_V3.y, toprRightElementOut_V3.z);
-        LeanTween.move(comEl_backBtn.GetComponent<RectTransform>(), v3, 0.35f).setDelay(delay).setEase(LeanTweenType.linear);
+        Vector3 backBtnPos = new Vector3(toprRightElementOut_V3.x, -toprRightElementOut_V3.y, toprRightElementOut_V3.z);
+        LeanTween.move(comEl_backBtn.GetComponent<RectTransform>(), backBtnPos, 0.35f).setDelay(delay).setEase(LeanTweenType.linear);
     }
 
     public void MapIn(float delay)
     {
-        Vector3 v3 = new Vector3(topRightElementIn_V3.x, -topRightElementIn_V3.y, topRightElementIn_V3.z);
-        LeanTween.move(comEl_backBtn.GetComponent<RectTransform>(), v3, 0.35f).setDelay(delay).setEase(LeanTweenType.easeOutQuint).setOnStart
+        Vector3 backBtnPos = new Vector3(topRightElementIn_V3.x, -topRightElementIn_V3.y, topRightElementIn_V3.z);
+        LeanTween.move(comEl_backBtn.GetComponent<RectTransform>(), backBtnPos, 0.35f).setDelay(delay).setEase(LeanTweenType.easeOutQuint).setOnStart
         (() =>
         {
             comEl_backBtn.SetActive(true);
@@ -1941,8 +1947,8 @@ public class UIController : MonoBehaviour
     }
     public void MapOut(float delay)
     {
-        Vector3 v3 = new Vector3(toprRightElementOut_V3.x, -toprRightElementOut_V3.y, toprRightElementOut_V3.z);
-        LeanTween.move(comEl_backBtn.GetComponent<RectTransform>(), v3, 0.35f).setDelay(delay).setEase(LeanTweenType.linear).setOnComplete
+        Vector3 backBtnPos = new Vector3(toprRightElementOut_V3.x, -toprRightElementOut_V3.y, toprRightElementOut_V3.z);
+        LeanTween.move(comEl_backBtn.GetComponent<RectTransform>(), backBtnPos, 0.35f).setDelay(delay).setEase(LeanTweenType.linear).setOnComplete
         (() =>
         {
             comEl_backBtn.SetActive(false);
@@ -2016,8 +2022,8 @@ public class UIController : MonoBehaviour
     public void GameUIIn(float delay)
     {
         LeanTween.move(comEl_pauseBtn.GetComponent<RectTransform>(), topRightElementIn_V3, 0.35f).setDelay(delay+0.25f).setEase(LeanTweenType.easeOutQuint);
-        Vector3 v3 = new Vector3(-topRightElementIn_V3.x, topRightElementIn_V3.y, topRightElementIn_V3.z);
-        LeanTween.move(comeEl_cuesBtn.GetComponent<RectTransform>(), v3, 0.35f).setDelay(delay+0.25f).setEase(LeanTweenType.easeOutQuint);
+        Vector3 cuesBtnPos = new Vector3(-topRightElementIn_V3.x, topRightElementIn_V3.y, topRightElementIn_V3.z);
+        LeanTween.move(comeEl_cuesBtn.GetComponent<RectTransform>(), cuesBtnPos, 0.35f).setDelay(delay+0.25f).setEase(LeanTweenType.easeOutQuint);
         LeanTween.move(inGameUI_TopBar.GetComponent<RectTransform>(), inGame_TopBarInV3, 0.35f).setDelay(delay).setEase(LeanTweenType.linear).setOnStart(() =>
         {
             comEl_pauseBtn.SetActive(true);
@@ -2029,8 +2035,8 @@ public class UIController : MonoBehaviour
             inGameUI_RightBar.SetActive(true);
         });
         LeanTween.move(inGameUI_TopBarLeftSide.GetComponent<RectTransform>(), inGame_TopBarSidesInV3, 0.25f).setDelay(delay + 0.35f).setEase(LeanTweenType.linear);
-        Vector3 v3_1 = new Vector3(-inGame_TopBarSidesInV3.x, inGame_TopBarSidesInV3.y, inGame_TopBarSidesInV3.z);
-        LeanTween.move(inGameUI_TopBarRightSide.GetComponent<RectTransform>(), v3_1, 0.25f).setDelay(delay + 0.35f).setEase(LeanTweenType.linear);
+        Vector3 topBarRightSidePos = new Vector3(-inGame_TopBarSidesInV3.x, inGame_TopBarSidesInV3.y, inGame_TopBarSidesInV3.z);
+        LeanTween.move(inGameUI_TopBarRightSide.GetComponent<RectTransform>(), topBarRightSidePos, 0.25f).setDelay(delay + 0.35f).setEase(LeanTweenType.linear);
         LeanTween.move(inGameUI_LeftBar.GetComponent<RectTransform>(), inGame_LeftBarInV3, 0.35f).setDelay(delay +0.25f).setEase(LeanTweenType.linear);
         LeanTween.move(inGameUI_RightBar.GetComponent<RectTransform>(), ingGame_RightBarInV3, 0.35f).setDelay(delay+0.25f).setEase(LeanTweenType.linear);
     }
@@ -2047,12 +2053,12 @@ public class UIController : MonoBehaviour
             inGameUI_LeftBar.SetActive(false);
             inGameUI_RightBar.SetActive(false);
         });
-        Vector3 v3 = new Vector3(-toprRightElementOut_V3.x, toprRightElementOut_V3.y, toprRightElementOut_V3.z);
-        LeanTween.move(comeEl_cuesBtn.GetComponent<RectTransform>(), v3, 0.35f).setDelay(delay).setEase(LeanTweenType.easeOutQuint);
+        Vector3 cuesBtnPos = new Vector3(-toprRightElementOut_V3.x, toprRightElementOut_V3.y, toprRightElementOut_V3.z);
+        LeanTween.move(comeEl_cuesBtn.GetComponent<RectTransform>(), cuesBtnPos, 0.35f).setDelay(delay).setEase(LeanTweenType.easeOutQuint);
         LeanTween.move(inGameUI_TopBar.GetComponent<RectTransform>(), inGame_TopBarOutV3, 0.35f).setDelay(delay + 0.3f).setEase(LeanTweenType.linear);
         LeanTween.move(inGameUI_TopBarLeftSide.GetComponent<RectTransform>(), inGame_TopBarSidesOutV3, 0.25f).setDelay(delay).setEase(LeanTweenType.linear);
-        Vector3 v3_1 = new Vector3(-inGame_TopBarSidesOutV3.x, inGame_TopBarSidesOutV3.y, inGame_TopBarSidesOutV3.z);
-        LeanTween.move(inGameUI_TopBarRightSide.GetComponent<RectTransform>(), v3_1, 0.25f).setDelay(delay).setEase(LeanTweenType.linear);
+        Vector3 topBarRightSidePos = new Vector3(-inGame_TopBarSidesOutV3.x, inGame_TopBarSidesOutV3.y, inGame_TopBarSidesOutV3.z);
+        LeanTween.move(inGameUI_TopBarRightSide.GetComponent<RectTransform>(), topBarRightSidePos, 0.25f).setDelay(delay).setEase(LeanTweenType.linear);
         LeanTween.move(inGameUI_LeftBar.GetComponent<RectTransform>(), inGame_LeftBarOutV3, 0.35f).setDelay(delay).setEase(LeanTweenType.linear);
         LeanTween.move(inGameUI_RightBar.GetComponent<RectTransform>(), inGame_RightBarOutV3, 0.35f).setDelay(delay).setEase(LeanTweenType.linear);
     }
@@ -2654,8 +2660,8 @@ public class UIController : MonoBehaviour
     /// </summary>
     public void SetUpTrophyWindow()
     {
-        Color enabled = new Color32(255, 255, 255, 255);
-        Color disabled = new Color32(255, 255, 255, 100);
+        Color wonColor = new Color32(255, 255, 255, 255);
+        Color notWonColor = new Color32(255, 255, 255, 100);
         //rings
         for(int i = 0; i < trophyWindow_Rings.Length; i++)
         {
@@ -2668,11 +2674,11 @@ public class UIController : MonoBehaviour
         {
             if(GameProperties.tournamentWon[i] == 1)
 			{
-                trophyWindow_Trophies[i].color = enabled;
+                trophyWindow_Trophies[i].color = wonColor;
 			}
 			else
 			{
-                trophyWindow_Trophies[i].color = disabled;
+                trophyWindow_Trophies[i].color = notWonColor;
 			}
             trophyWindow_TrophyNames[i].text = GameProperties.tournamentCityNames[i];
         }
@@ -3044,7 +3050,7 @@ public class UIController : MonoBehaviour
     }
 
     /// <summary>
-    /// Saves the name and avatar. The chosen sprite then moves into slot 10 (INSTRUCTION_WINDOW)
+    /// Saves the name and avatar. The chosen sprite then moves into slot 10 (LAST_AVATAR_IDX)
     /// and the sprite from slot 10 into the chosen index; the bot rows read indices 10 -
     /// avatarCount up to 9. On the first run the menu intro starts from here.
     /// </summary>
@@ -3066,8 +3072,8 @@ public class UIController : MonoBehaviour
         tourWind_PlayerAvatar.sprite = avatarSprites[selectedAvatarID];
         ingGameUI_playerAvatar.sprite = avatarSprites[selectedAvatarID];
 
-        Sprite tempSprite = avatarSprites[INSTRUCTION_WINDOW];
-        avatarSprites[INSTRUCTION_WINDOW] = avatarSprites[selectedAvatarID];
+        Sprite tempSprite = avatarSprites[LAST_AVATAR_IDX];
+        avatarSprites[LAST_AVATAR_IDX] = avatarSprites[selectedAvatarID];
         avatarSprites[selectedAvatarID] = tempSprite;
 
         AvatarSelectOut();
@@ -3100,7 +3106,7 @@ public class UIController : MonoBehaviour
     }
 
     /// <summary>
-    /// The avatar choice wraps over 0 to 10 (INSTRUCTION_WINDOW), so avatarSprites needs at least
+    /// The avatar choice wraps over 0 to 10 (LAST_AVATAR_IDX), so avatarSprites needs at least
     /// 11 entries.
     /// </summary>
     public void AvatarSelectLeft()
@@ -3111,7 +3117,7 @@ public class UIController : MonoBehaviour
         }
         else
         {
-            selectedAvatarID = INSTRUCTION_WINDOW;
+            selectedAvatarID = LAST_AVATAR_IDX;
         }
 
         avSel_avatarImg.sprite = avatarSprites[selectedAvatarID];
@@ -3119,7 +3125,7 @@ public class UIController : MonoBehaviour
 
     public void AvatarSelectRight()
     {
-        if (selectedAvatarID < INSTRUCTION_WINDOW)
+        if (selectedAvatarID < LAST_AVATAR_IDX)
         {
             selectedAvatarID++;
         }
