@@ -11,7 +11,7 @@ using TMPro;
 /// </summary>
 public class AI : MonoBehaviour
 {
-    // ************** Cue Ball ****************
+    // ************** Game Controller ****************
     [Header("Game Controller")]
     public GameController gameController;
     // ************** Cue Ball ****************
@@ -195,7 +195,7 @@ public class AI : MonoBehaviour
     // Showing shots are only with no ball obstacle
     public List<AIGhostBall> GetGhostBallsNoBallHoleBlock(List<AIGhostBall> ghostBalls)
     {
-        List<AIGhostBall> ghostBallsNoCueBlock = new List<AIGhostBall>();
+        List<AIGhostBall> ghostBallsNoBallHoleBlock = new List<AIGhostBall>();
         if (ghostBalls.Count != 0)
         {
             for (int i = 0; i < ghostBalls.Count; i++)
@@ -206,11 +206,11 @@ public class AI : MonoBehaviour
                     continue;
                 }
                 // if none of the continue issue has occured, add the shot 
-                ghostBallsNoCueBlock.Add(ghostBalls[i]);
+                ghostBallsNoBallHoleBlock.Add(ghostBalls[i]);
             }
         }
 
-        return ghostBallsNoCueBlock;
+        return ghostBallsNoBallHoleBlock;
     }
 
     // Showing shots are only with a good lock
@@ -228,13 +228,13 @@ public class AI : MonoBehaviour
         for (int i = 0; i < ghostBallsNoCueBlock.Count; i++)
         {
             // Direction from ball to hit to AI aimSpot
-            Vector2 cueBallDir = ghostBallsNoCueBlock[i].ballToHitPosition;
+            Vector2 ballToHitPos = ghostBallsNoCueBlock[i].ballToHitPosition;
             Vector2 aiAimSpot = ghostBallsNoCueBlock[i].aiAimSpotPosisiton;
 
-            Vector2 relativeDir = (aiAimSpot - cueBallDir).normalized;
-            float relativeDist = Vector2.Distance(cueBallDir, aiAimSpot);
+            Vector2 relativeDir = (aiAimSpot - ballToHitPos).normalized;
+            float relativeDist = Vector2.Distance(ballToHitPos, aiAimSpot);
             // Created a circlecast from ball to hit to AI aimSpot using relative direction and distance
-            RaycastHit2D hit = Physics2D.CircleCast(cueBallDir, cueBall.radius, relativeDir, relativeDist, LayerMask.GetMask("Ball"));
+            RaycastHit2D hit = Physics2D.CircleCast(ballToHitPos, cueBall.radius, relativeDir, relativeDist, LayerMask.GetMask("Ball"));
             // Looping the logic if AI's ball type is black ball
             if (aiBallType == Utils.BLACK_BALL)
             {
@@ -253,7 +253,7 @@ public class AI : MonoBehaviour
                     Ball ball = hit.transform.GetComponent<Ball>();
                     if (ball)
                     {
-                        int ballType = hit.transform.GetComponent<Ball>().ballType;
+                        int ballType = ball.ballType;
                         // A circle cast starts inside the ball it is launched from, so the first
                         // hit is usually that ball. The check then effectively rejects paths
                         // starting from opponent or black balls rather than blockers.
@@ -281,9 +281,9 @@ public class AI : MonoBehaviour
             {
                 // Cue position is the given cue ball position
                 Vector2 cueBallPos = cuePosition;
-                Vector2 ball = balls[i].transform.position;
+                Vector2 ballPos = balls[i].transform.position;
                 // Ghostball position to hit ball with direct collision
-                Vector2 newPos = ball - (cueBallRadius * 2) * ((ball - cueBallPos).normalized);
+                Vector2 newPos = ballPos - (cueBallRadius * 2) * ((ballPos - cueBallPos).normalized);
 
                 if (!IsBallBetweenTwoPosition(cueBallPos, newPos))
                 {
@@ -419,7 +419,7 @@ public class AI : MonoBehaviour
                         ghostBall.position = ghostBallPosition;
                         ghostBall.aiAimSpotPosisiton = pocketAimSpots[i].position;
                         ghostBall.ballToHitPosition = balls[j].transform.position;
-                        ghostBall.ballInHandPosition = new Vector2(cueBallPos.x, cueBallPos.y);
+                        ghostBall.ballInHandPosition = cueBallPos;
                         ghostBall.ballNumber = balls[j].ballNumber;
                         randomSpotGhostBall.Add(ghostBall);
                     }
@@ -433,7 +433,7 @@ public class AI : MonoBehaviour
                         ghostBall1.position = ghostBallPosition;
                         ghostBall1.aiAimSpotPosisiton = pocketAimSpots[i].position;
                         ghostBall1.ballToHitPosition = balls[j].transform.position;
-                        ghostBall1.ballInHandPosition = new Vector2(cueBallPos.x, cueBallPos.y);
+                        ghostBall1.ballInHandPosition = cueBallPos;
                         ghostBall1.ballNumber = balls[j].ballNumber;
                         randomSpotGhostBall.Add(ghostBall1);
                     }
@@ -446,7 +446,7 @@ public class AI : MonoBehaviour
                         ghostBall2.position = ghostBallPosition;
                         ghostBall2.aiAimSpotPosisiton = pocketAimSpots[i].position;
                         ghostBall2.ballToHitPosition = balls[j].transform.position;
-                        ghostBall2.ballInHandPosition = new Vector2(cueBallPos.x, cueBallPos.y);
+                        ghostBall2.ballInHandPosition = cueBallPos;
                         ghostBall2.ballNumber = balls[j].ballNumber;
                         randomSpotGhostBall.Add(ghostBall2);
                     }
@@ -459,7 +459,7 @@ public class AI : MonoBehaviour
                         ghostBall3.position = ghostBallPosition;
                         ghostBall3.aiAimSpotPosisiton = pocketAimSpots[i].position;
                         ghostBall3.ballToHitPosition = balls[j].transform.position;
-                        ghostBall3.ballInHandPosition = new Vector2(cueBallPos.x, cueBallPos.y);
+                        ghostBall3.ballInHandPosition = cueBallPos;
                         ghostBall3.ballNumber = balls[j].ballNumber;
                         randomSpotGhostBall.Add(ghostBall3);
                     }
@@ -475,7 +475,7 @@ public class AI : MonoBehaviour
                         ghostBall4.position = ghostBallPosition;
                         ghostBall4.aiAimSpotPosisiton = pocketAimSpots[i].position;
                         ghostBall4.ballToHitPosition = balls[j].transform.position;
-                        ghostBall4.ballInHandPosition = new Vector2(cueBallPos.x, cueBallPos.y);
+                        ghostBall4.ballInHandPosition = cueBallPos;
                         ghostBall4.ballNumber = balls[j].ballNumber;
                         randomSpotGhostBall.Add(ghostBall4);
                     }
@@ -567,7 +567,7 @@ public class AI : MonoBehaviour
                         ghostBall.position = ghostBallPosition;
                         ghostBall.aiAimSpotPosisiton = pocketAimSpots[i].position;
                         ghostBall.ballToHitPosition = balls[j].transform.position;
-                        ghostBall.ballInHandPosition = new Vector2(cueBallPos.x, cueBallPos.y);
+                        ghostBall.ballInHandPosition = cueBallPos;
                         ghostBall.ballNumber = balls[j].ballNumber;
                         randomSpotGhostBall.Add(ghostBall);
                     }
@@ -638,11 +638,9 @@ public class AI : MonoBehaviour
     // LISTING ALL SHOTS WITH 2 BALLS
     private List<AIGhostBall> GetGhostBalls2BallPot()
     {
-        List<AIGhostBall> ghostBalls = new List<AIGhostBall>();
-        ghostBalls = GetGhostBalls();
+        List<AIGhostBall> ghostBalls = GetGhostBalls();
 
-        List<AIGhostBall> ghostBalls2BallschecketBallHoleBlock = new List<AIGhostBall>();
-        ghostBalls2BallschecketBallHoleBlock = GetGhostBallsNoBallHoleBlock(ghostBalls);
+        List<AIGhostBall> ghostBalls2BallschecketBallHoleBlock = GetGhostBallsNoBallHoleBlock(ghostBalls);
 
         List<AIGhostBall> ghostBalls2BallsPot = new List<AIGhostBall>();
         for (int i = 0; i < ghostBalls2BallschecketBallHoleBlock.Count; i++)
@@ -670,19 +668,19 @@ public class AI : MonoBehaviour
                     ghostBall.ballNumber = balls[j].ballNumber;
                     ghostBall.ball2number = ghostBalls2BallschecketBallHoleBlock[i].ballNumber;
 
-                    Vector2 cueBallPos = ghostBall.position;
+                    Vector2 firstBallPos = ghostBall.position;
                     // position becomes the first ball's own ghost. The cue ball strikes the first
                     // ball so that it travels toward the second ball's ghost position.
-                    Vector2 newBallPos = cueBallPos - ((balls[j].radius * 2) * ((ghostBall.ballToHitPosition - cueBallPos).normalized));
+                    Vector2 newBallPos = firstBallPos - ((balls[j].radius * 2) * ((ghostBall.ballToHitPosition - firstBallPos).normalized));
                     ghostBall.position = newBallPos;
 
-                    Vector2 cueBallDir = cueBallPos - ghostBall.ballToHitPosition;
+                    Vector2 firstBallDir = firstBallPos - ghostBall.ballToHitPosition;
                     Vector2 ghostBallDir = ghostBall.aiAimSpotPosisiton - ghostBall.ballToHitPosition;
-                    float angle = Vector2.Angle(cueBallDir.normalized, ghostBallDir.normalized);
+                    float angle = Vector2.Angle(firstBallDir.normalized, ghostBallDir.normalized);
                     // The first ball must be within 30 degrees of straight behind the second
                     // ball's ghost position, with a clear path between them, for the combination
                     // to carry.
-                    if (angle >= (180 - 30) && angle <= (180 + 30) && !IsObstacleBetweenTwoPositionIgnoredLayer(cueBallPos, ghostBall.ballToHitPosition))
+                    if (angle >= (180 - 30) && angle <= (180 + 30) && !IsObstacleBetweenTwoPositionIgnoredLayer(firstBallPos, ghostBall.ballToHitPosition))
                     {
                         ghostBalls2BallsPot.Add(ghostBall);
                     }
@@ -780,7 +778,7 @@ public class AI : MonoBehaviour
                         Vector2 cushionToHit = hit.point + (perpDir * bDist * cushionOffsetSign);
 
                         // Calculate pos for White Ball
-                        Vector2 hitDir = (Vector2)cushionToHit - (Vector2)cueBall.transform.position;
+                        Vector2 hitDir = cushionToHit - (Vector2)cueBall.transform.position;
 
                         RaycastHit2D hit2 = Physics2D.CircleCast(cueBall.transform.position, cueBall.radius, hitDir, 100, LM);
 
@@ -818,16 +816,14 @@ public class AI : MonoBehaviour
     // Listing potential SHOTS FROM A CUSHION to POT a BALL with No Ball obstacles
     private List<AIGhostBall> GetGhostBallsFromCushionPot()
     {
-        List<AIGhostBall> ghostBalls = new List<AIGhostBall>();
-        ghostBalls = GetGhostBalls();
+        List<AIGhostBall> ghostBalls = GetGhostBalls();
 
         if (ghostBalls.Count == 0)
         {
             return new List<AIGhostBall>();
         }
 
-        List<AIGhostBall> ghostBallsNoBallObstacle = new List<AIGhostBall>();
-        ghostBallsNoBallObstacle = GetGhostBallsNoBallHoleBlock(ghostBalls);
+        List<AIGhostBall> ghostBallsNoBallObstacle = GetGhostBallsNoBallHoleBlock(ghostBalls);
 
         if (ghostBallsNoBallObstacle.Count == 0)
         {
@@ -890,7 +886,7 @@ public class AI : MonoBehaviour
                     Vector2 cushionToHit = hit.point + (perpDir * bDist);
 
                     // Calculate pos for White Ball
-                    Vector2 hitDir = (Vector2)cushionToHit - (Vector2)cueBall.transform.position;
+                    Vector2 hitDir = cushionToHit - (Vector2)cueBall.transform.position;
 
                     RaycastHit2D hit2 = Physics2D.CircleCast(cueBall.transform.position, cueBall.radius, hitDir, 100, LM);
 
@@ -902,9 +898,9 @@ public class AI : MonoBehaviour
 
                         if (!IsBallBetweenTwoPosition(cueBallPos, ghostBallsNoBallObstacle[j].position))
                         {
-                            Vector2 dirCueBallToPocket = cueBallPos - ghostBallsNoBallObstacle[j].position;
+                            Vector2 cueBallDir = cueBallPos - ghostBallsNoBallObstacle[j].position;
                             Vector2 dirBallToPocket = ghostBallsNoBallObstacle[j].aiAimSpotPosisiton - ghostBallsNoBallObstacle[j].position;
-                            float angle = Vector2.Angle(dirCueBallToPocket.normalized, dirBallToPocket.normalized);
+                            float angle = Vector2.Angle(cueBallDir.normalized, dirBallToPocket.normalized);
 
                             // Vector2.Angle never goes above 180, so this keeps cuts where the cue
                             // comes in within 35 degrees of straight behind the ghost ball.
@@ -940,7 +936,7 @@ public class AI : MonoBehaviour
 
         // Rebound shots whose target is closer than five ball radii to the cushion contact are
         // dropped by the distance check below.
-        float toChangeToSetting = cueBall.radius * 5;
+        float minTargetToCushionDist = cueBall.radius * 5;
 
         // Listing Cushion By hole
         for (int i = 0; i < aiAimSpotPositions.Length; i++)
@@ -1029,7 +1025,7 @@ public class AI : MonoBehaviour
                         // search only for AI ball type, if AI has retard balls...
                         if ((((balls[k].ballType == aiBallType) && balls[k].gameObject.activeInHierarchy) || (aiBallType == Utils.NEUTRAL && balls[k].ballType != Utils.BLACK_BALL && balls[k].gameObject.activeInHierarchy)))
                         {
-                            Vector2 hitDir = (Vector2)cushionToHit - (Vector2)balls[k].transform.position;
+                            Vector2 hitDir = cushionToHit - (Vector2)balls[k].transform.position;
                             RaycastHit2D hit = Physics2D.CircleCast(balls[k].transform.position, cueBall.radius, hitDir, 100, aiBallCushionPotIgnoredLM);
 
                             if (hit.transform.gameObject.layer == 9)
@@ -1043,11 +1039,11 @@ public class AI : MonoBehaviour
                                 float distRayCast = Vector2.Distance(cueBallPos, ghostBallPosition);
 
                                 // verification between cue-ghostball and ghostball-aiSpot
-                                if (!(IsBallBetweenTwoPosition(cueBall.transform.position, cueBallPos)) && !(IsBallBetweenTwoPosition(ghostBallPosition, aiAimSpotPositions[i].position)) && distRayCast >= toChangeToSetting)
+                                if (!(IsBallBetweenTwoPosition(cueBall.transform.position, cueBallPos)) && !(IsBallBetweenTwoPosition(ghostBallPosition, aiAimSpotPositions[i].position)) && distRayCast >= minTargetToCushionDist)
                                 {
-                                    Vector2 dir_ = ghostBallPosition - cueBallPos;
-                                    Vector2 dirCueBallToPocket = (Vector2)cueBall.transform.position - cueBallPos;
-                                    float angle = Vector2.Angle(dir_.normalized, dirCueBallToPocket.normalized);
+                                    Vector2 targetDir = ghostBallPosition - cueBallPos;
+                                    Vector2 cueBallDir = (Vector2)cueBall.transform.position - cueBallPos;
+                                    float angle = Vector2.Angle(targetDir.normalized, cueBallDir.normalized);
 
                                     // The cue-to-contact direction must be within 25 degrees of
                                     // straight through the target toward the cushion. Thinner cuts
@@ -1190,15 +1186,13 @@ public class AI : MonoBehaviour
         // scored.
         if (ghostBallsNoBallObstacle.Count != 0)
         {
-            int temp = rand.Next(ghostBallsNoBallObstacle.Count);
-            ghostBall = ghostBallsNoBallObstacle[temp];
+            ghostBall = ghostBallsNoBallObstacle[rand.Next(ghostBallsNoBallObstacle.Count)];
             isClearShot = true;
             Debug.Log("...................... CLEAR POT");
         }
         else if (ballCloseToHoles.Count != 0)
         {
-            int temp = rand.Next(ballCloseToHoles.Count);
-            ghostBall = ballCloseToHoles[temp];
+            ghostBall = ballCloseToHoles[rand.Next(ballCloseToHoles.Count)];
             isClearShot = true;
             Debug.Log("...................... CLEAR POT - CLOSE TO HOLE");
         }
@@ -1213,8 +1207,7 @@ public class AI : MonoBehaviour
             // valid index into these GameProperties arrays.
             if (ghostBalls2BallPot.Count != 0 && GameProperties.AI_canPotWith2Balls[gameController.AI_level])
             {
-                int temp = rand.Next(ghostBalls2BallPot.Count);
-                ghostBall = ghostBalls2BallPot[temp];
+                ghostBall = ghostBalls2BallPot[rand.Next(ghostBalls2BallPot.Count)];
                 ballWithBallPot = true;
                 noShotFound = false;
                 Debug.Log("...................... TRAIN POT");
@@ -1223,8 +1216,7 @@ public class AI : MonoBehaviour
             List<AIGhostBall> ghostBalls2FromCushionPot = GetGhostBallsFromCushionPot();
             if (ghostBalls2FromCushionPot.Count != 0 && noShotFound && GameProperties.AI_canPlayFromCushion[gameController.AI_level])
             {
-                int temp = rand.Next(ghostBalls2FromCushionPot.Count);
-                ghostBall = ghostBalls2FromCushionPot[temp];
+                ghostBall = ghostBalls2FromCushionPot[rand.Next(ghostBalls2FromCushionPot.Count)];
                 noShotFound = false;
                 isFromCushion = true;
                 potFromCushion = true;
@@ -1233,8 +1225,7 @@ public class AI : MonoBehaviour
 
             if (ghostBallFromCushionBallFirstPot.Count != 0 && noShotFound && GameProperties.AI_canPlayFromCushion[gameController.AI_level])
             {
-                int temp = rand.Next(ghostBallFromCushionBallFirstPot.Count);
-                ghostBall = ghostBallFromCushionBallFirstPot[temp];
+                ghostBall = ghostBallFromCushionBallFirstPot[rand.Next(ghostBallFromCushionBallFirstPot.Count)];
                 ballFirstCushionPot = true;
                 noShotFound = false;
                 Debug.Log("...................... POT FROM CUSHION - BALL FIRST");
@@ -1242,8 +1233,7 @@ public class AI : MonoBehaviour
 
             if (ghostBallNoBallByAngle.Count != 0 && noShotFound)
             {
-                int temp = rand.Next(ghostBallNoBallByAngle.Count);
-                ghostBall = ghostBallNoBallByAngle[temp];
+                ghostBall = ghostBallNoBallByAngle[rand.Next(ghostBallNoBallByAngle.Count)];
                 // For a safe contact shot the aim spot is moved onto the target ball. The pocket
                 // direction then no longer drives the force calculation. This changes the shared
                 // AIGhostBall instance held in the list.
@@ -1255,8 +1245,7 @@ public class AI : MonoBehaviour
 
             if (ghostBallNoAngleNoCueBlock.Count != 0 && noShotFound)
             {
-                int temp = rand.Next(ghostBallNoAngleNoCueBlock.Count);
-                ghostBall = ghostBallNoAngleNoCueBlock[temp];
+                ghostBall = ghostBallNoAngleNoCueBlock[rand.Next(ghostBallNoAngleNoCueBlock.Count)];
                 ghostBall.aiAimSpotPosisiton = ghostBall.ballToHitPosition;
                 isNoAimedShot = true;
                 noShotFound = false;
@@ -1266,8 +1255,7 @@ public class AI : MonoBehaviour
             List<AIGhostBall> ghostBallFromCushion = GetGhostBallFromCushion();
             if (ghostBallFromCushion.Count != 0 && noShotFound && GameProperties.AI_canPlayFromCushion[gameController.AI_level])
             {
-                int temp = rand.Next(ghostBallFromCushion.Count);
-                ghostBall = ghostBallFromCushion[temp];
+                ghostBall = ghostBallFromCushion[rand.Next(ghostBallFromCushion.Count)];
                 noShotFound = false;
                 isFromCushion = true;
                 Debug.Log("...................... CLEAR SHOT ON BALL FROM CUSHION - NO POT");
@@ -1283,16 +1271,16 @@ public class AI : MonoBehaviour
                         randPos.Add(balls[i].transform.position);
                     }
                 }
-                int temp = rand.Next(randPos.Count);
+                int randomIdx = rand.Next(randPos.Count);
 
                 AIGhostBall randomGhostBalll = new AIGhostBall();
                 // The random fallback aims at a point one ball diameter, 0.34, short of a random
                 // own ball, along the line from the cue ball. If no AI ball is left, randPos is
                 // empty and indexing it throws.
-                randomGhostBalll.position = randPos[temp] - ((randPos[temp] - (Vector2)cueBall.transform.position).normalized) * 2 * 0.17f;
+                randomGhostBalll.position = randPos[randomIdx] - ((randPos[randomIdx] - (Vector2)cueBall.transform.position).normalized) * 2 * 0.17f;
                 // The aim spot is set to the ghost position as well, so CalculateDistance takes
                 // the no-aim branch using only the cue-to-ghost distance.
-                randomGhostBalll.aiAimSpotPosisiton = randPos[temp] - ((randPos[temp] - (Vector2)cueBall.transform.position).normalized) * 2 * 0.17f;
+                randomGhostBalll.aiAimSpotPosisiton = randPos[randomIdx] - ((randPos[randomIdx] - (Vector2)cueBall.transform.position).normalized) * 2 * 0.17f;
                 isNoAimedShot = true;
                 Debug.Log("...................... RANDOM SHOT");
                 ghostBall = randomGhostBalll;
@@ -1320,7 +1308,7 @@ public class AI : MonoBehaviour
     }
 
     // Test if there is an obstacle between those positions
-    private bool IsOsfabstacleBetweenTwoPosition(Vector2 pos1, Vector2 pos2)
+    private bool IsAnyObstacleBetweenTwoPosition(Vector2 pos1, Vector2 pos2)
     {
         Vector2 dir = pos2 - pos1;
         float dist = Vector2.Distance(pos1, pos2);
@@ -1396,7 +1384,7 @@ public class AI : MonoBehaviour
         }
         else if (ballWithBallPot)
         {
-            dist = Vector2.Distance((Vector2)cueBall.transform.position, ghostBall.firstBallPos);
+            dist = Vector2.Distance(cueBall.transform.position, ghostBall.firstBallPos);
             dist2 = Vector2.Distance(ghostBall.secondBallPos, ghostBall.aiAimSpotPosisiton);
 
             float dist3 = Vector2.Distance(ghostBall.firstBallPos, ghostBall.secondBallPos);
@@ -1442,10 +1430,10 @@ public class AI : MonoBehaviour
              * distance
              * (basicShotForce + (shotForceCoef * bonusShotForce));
 
-            float minForceOffset = UnityEngine.Random.Range(GameProperties.AI_forceOffset[gameController.AI_level][0], GameProperties.AI_forceOffset[gameController.AI_level][1]) / 100;
+            float forceOffset = UnityEngine.Random.Range(GameProperties.AI_forceOffset[gameController.AI_level][0], GameProperties.AI_forceOffset[gameController.AI_level][1]) / 100;
             // The force offset is read as a percentage, so values from 5 to 15 in AI_forceOffset
             // make the shot 5% to 15% weaker. The force is only ever reduced, never increased.
-            vecToAdd *= (1 - minForceOffset);
+            vecToAdd *= (1 - forceOffset);
         }
         else
         {
